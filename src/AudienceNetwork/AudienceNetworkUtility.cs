@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace AudienceNetwork
+{
+    /// <summary>
+    /// Receives only a success flag and no error detail.
+    /// </summary>
+    public delegate void FBNativeAdHandlerValidationCallback(bool success);
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+using DG.Tweening;
+
+public class EffectObj_Tap : MonoBehaviour
+{
+	private Transform mTransform;
+	private SpriteRenderer mRenderer;
+
+	private Color resetColor;
+
+	// Use this for initialization
+	void Start ()
+	{
+		mTransform = transform;
+		mRenderer = GetComponent<SpriteRenderer>();
+
+		resetColor = new Color(1, 1, 1, 0.5f);
+	}
+	
+	void Update ()
+	{
+	}
+
+	/// <summary>
+	/// Kills running tweens before resetting scale and tint; Start must have run first, because
+	/// mTransform and mRenderer are set there.
+	/// </summary>
+	public void Reset()
+	{
+		mTransform.DOKill(false);
+		mRenderer.DOKill(false);
+		mTransform.localScale = Vector3.zero;
+		mRenderer.color = resetColor;
+	}
+}

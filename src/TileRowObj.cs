@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class TileRowObj : MonoBehaviour 
+{
+	public bool isHasTarget = false;
+
+	private float targetY = 0;
+	
+	public float speed = 60;
+
+	void Start () 
+	{
+	}
+
+	/// <summary>
+	/// Disabling clears the target so that a reused row moves freely.
+	/// </summary>
+	void OnDisable()
+	{
+		isHasTarget = false;
+	}
+
+	public void SetTargetPosition(float targetY)
+	{
+		isHasTarget = true;
+		this.targetY = targetY;
+	}
+
+	void Update () 
+	{
+		if(InGameController.isPause || InGameController.isFreeze)
+			return;
+
+		// With a target, the row stops once the remaining distance drops below zero.
+		if(isHasTarget && targetY < 0)
+			return;
+
+		transform.Translate(0, -speed * Time.deltaTime, 0);
+
+		if(isHasTarget)
+		{
+			targetY -= speed * Time.deltaTime;
+
+			// Runs on a single frame only, since later frames return early.
+			if(targetY < 0)
+				TutorialController.instance.NextTutorial();
+		}
+	}
+}
