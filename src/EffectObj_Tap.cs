@@ -33,4 +33,15 @@ public class EffectObj_Tap : MonoBehaviour
 		mTransform.localScale = Vector3.zero;
 		mRenderer.color = resetColor;
 	}
+
+	/// <summary>
+	/// Restarts at the tapped point, keeping its own depth, then grows while fading out.
+	/// </summary>
+	public void Play(Vector3 worldPosition)
+	{
+		Reset();
+		mTransform.position = new Vector3(worldPosition.x, worldPosition.y, mTransform.position.z);
+		mTransform.DOScale(Vector3.one, 0.3f);
+		mRenderer.DOFade(0.0f, 0.3f);
+	}
 }

@@ -69,4 +69,9 @@ public class GameConfig : ScriptableObject
         }
     }
     #endregion
+
+    // Nothing in this project holds a BPM to force, so there is nothing to update.
+    public void UpdateForcedBPM()
+    {
+    }
 }

@@ -55,4 +55,13 @@ public class GameController : MonoBehaviour {
             onGameStateChanged(lastState, currentState);
         }
     }
+
+    /// <summary>
+    /// Starts the given level in the running game at once, without a state change, as a forced
+    /// tutorial step needs.
+    /// </summary>
+    public static void ForceStartLevel(Level level)
+    {
+        InGameController.instance.InitLevel(level);
+    }
 }

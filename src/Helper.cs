@@ -360,6 +360,19 @@ public class Helper : MonoBehaviour {
 	}
 	
 	
+	/// <summary>
+	/// Parses "RRGGBB" or "RRGGBBAA", with or without a leading '#'; without AA the alpha is 1.
+	/// </summary>
+	public static Color ParseHexColorString(string hex) {
+		hex = hex.TrimStart('#');
+		float r = System.Convert.ToByte(hex.Substring(0, 2), 16) / 255f;
+		float g = System.Convert.ToByte(hex.Substring(2, 2), 16) / 255f;
+		float b = System.Convert.ToByte(hex.Substring(4, 2), 16) / 255f;
+		float a = hex.Length >= 8 ? System.Convert.ToByte(hex.Substring(6, 2), 16) / 255f : 1f;
+		return new Color(r, g, b, a);
+	}
+	
+	
 	public static bool IsAffordSkill () {
 		// Can buy skill(s).
 		foreach (KeyValuePair<Skill.Type, int> kp in GameConfig.instance.skillPriceDict) {

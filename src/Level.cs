@@ -40,6 +40,11 @@ public class Level {
 	/// The secondaryTileDifficulty.  mean the probability that spawn Secondary Tiles in each row.
 	/// </summary>
 	public float secondaryTileDifficulty;
+
+	/// <summary>
+	/// The number of colours in play; a tutorial step sets it to the length of its colour sequence.
+	/// </summary>
+	public int numColor;
 	
 	/// <summary>
 	/// The levels.

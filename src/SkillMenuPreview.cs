@@ -36,6 +36,36 @@ public class SkillMenuPreview : MonoBehaviour
 	}
 
     /// <summary>
+    /// Takes on the pending skill and animates to the given fill and angles. The anchor turns only
+    /// when the skill changed; a newly shown skill's icon is taken under the anchor, and a slot
+    /// left empty gives its icon back once its slice has closed.
+    /// </summary>
+    public void SetPreview(float fillAmount, float angle, float anchorAngle)
+    {
+        bool isNeedAnchor = skillType != pendingSkillType;
+        skillType = pendingSkillType;
+        targetFillAmount = fillAmount;
+        targetAngleZ = angle;
+        targetAnchorAngleZ = anchorAngle;
+
+        if (isNeedAnchor && skillType != Skill.Type.None)
+        {
+            icon = skillMenuController.GetSkillIcon(skillType);
+            icon.SetParent(anchor, false);
+        }
+        StartCoroutine(SetPreviewRoutine(isNeedAnchor));
+    }
+
+    IEnumerator SetPreviewRoutine(bool isNeedAnchor)
+    {
+        yield return StartCoroutine(UpdatePreviewRoutine(isNeedAnchor));
+        if (skillType == Skill.Type.None && icon)
+        {
+            OnFinishedPreview();
+        }
+    }
+
+    /// <summary>
     /// Animates the preview's own rotation, the anchor's rotation (only when isNeedAnchor) and the
     /// fill amount from their current values to the stored targets. At step 2.0 the run takes about
     /// half a second.

@@ -17,6 +17,14 @@ public class SkillRingSegmentObj : MonoBehaviour
 		DestroyImmediate(gameObject);
 	}
 
+	/// <summary>
+	/// The segment of a cast skill shrinks away, then is destroyed.
+	/// </summary>
+	public void ConsumeDestroy()
+	{
+		transform.DOScale(Vector3.zero, 0.3f).OnComplete(Destroy);
+	}
+
 	public void ResetTransform(Transform parent, float angleY)
 	{
 		transform.parent = parent;

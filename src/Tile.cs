@@ -32,7 +32,11 @@ public class TileInfo{
 		Green,
 		Orange,
 		Rainbow,
-		None
+		None,
+		/// <summary>
+		/// What palette tiles are painted during fever, when every block matches.
+		/// </summary>
+		All
 	}
 	public Color color;
 	public float probability;

@@ -209,6 +209,23 @@ public partial class TutorialController:MonoBehaviour
 			FinishTutorial ();
 	}
 
+	/// <summary>
+	/// Ends the tutorial: hides its message, arrows and animation and tells the listeners. A forced
+	/// run keeps isForceTutorial set, because the listeners read it to choose where to go next.
+	/// </summary>
+	public void FinishTutorial()
+	{
+		isTutorial = false;
+		messageLabel.text = "";
+		foreach (GameObject arrow in tutorialArrows)
+			arrow.SetActive(false);
+		tutorialAnimation.StopAnimation();
+		tutorialAnimation.SetActive(false);
+
+		if (onTutorialFinished != null)
+			onTutorialFinished();
+	}
+
 	public Level GetTutorialLevel()
 	{
 		Level level = new Level();

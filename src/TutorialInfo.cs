@@ -13,6 +13,8 @@ public class TutorialInfo
     public TileInfo.Color customTileColor; //random if None
     public string message;
     public string animationName; //play anim after done tutorial step
+    public int requiredFingers; //fingers touching before the step goes on
+    public string[] colorSequence = new string[0]; //hex colours, e.g. "FF0000"
 
     public TutorialInfo() {
 

@@ -209,14 +209,54 @@ public partial class UGUIMenuButton : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// The opposite of the press: the button shows again with its background spread over the
+    /// screen, the background shrinks back, then OnReverseBGFinished fades the icon in. Input stays
+    /// off until OnReverseTweenFinished, which invokes the stored callback.
+    /// </summary>
+    public void OnReversePressed(Action onReversePressedFinished)
+    {
+        SetScaleAnimation(false);
+
+        this.onReversePressedFinished = onReversePressedFinished;
+        CancelInvoke("Reset");
+        SetActive(true, false, false);
+        eventTrigger.enabled = false;
+        canvasGroup.interactable = false;
+        canvasGroup.blocksRaycasts = false;
+
+        icon.DOKill();
+        icon.DOFade(0.0f, 0.0f);
+        background.transform.DOKill();
+        background.transform.localScale = backgroundWipeScale;
+        background.transform.DOScale(Vector3.one, backgroundTweenTime).OnComplete(OnReverseBGFinished);
+    }
+
     Action onPressedFinished;
     Action onReversePressedFinished;
+
+    // Scale at which the background covers the whole screen as a wipe of the button colour.
+    Vector3 backgroundWipeScale = new Vector3(20.0f, 20.0f, 1.0f);
 
     IEnumerator WaitDownFinishRoutine()
     {
         while (isDowning) yield return null;
 
         container.DOScale(Vector3.one, 0.1f).SetEase(Ease.OutBack).OnComplete(TweenSecondStage);
+    }
+
+    /// <summary>
+    /// The background spreads over the screen while the icon fades out; then TweenThirdStage runs
+    /// the callback (the next screen takes the button colour) and OnTweenFinished hides the button.
+    /// </summary>
+    void TweenSecondStage()
+    {
+        icon.DOFade(0.0f, backgroundTweenTime / 2.0f);
+        background.transform.DOScale(backgroundWipeScale, backgroundTweenTime).OnComplete(() =>
+        {
+            TweenThirdStage();
+            OnTweenFinished();
+        });
     }
 
     void TweenThirdStage()

@@ -30,6 +30,25 @@ public class UICanvasGroup : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Fades the group in or out over time. Input comes on when the fade-in ends, but goes off at
+    /// once when hiding, so a group on its way out takes no more touches.
+    /// </summary>
+    public void SetActive(bool isSet, float time = 0.5f, Ease ease = Ease.OutQuad)
+    {
+        canvasGroup.DOKill();
+        if (isSet)
+        {
+            canvasGroup.DOFade(1.0f, time).SetEase(ease).OnComplete(OnActive);
+        }
+        else
+        {
+            canvasGroup.interactable = false;
+            canvasGroup.blocksRaycasts = false;
+            canvasGroup.DOFade(0.0f, time).SetEase(ease).OnComplete(OnInActive);
+        }
+    }
+
     void OnActive()
     {
         canvasGroup.interactable = true;
