@@ -80,7 +80,8 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build)
         {
-            if (!sceneBuilders.ContainsKey(name)) sceneNames.Add(name);
+            sceneNames.Remove(name);
+            sceneNames.Add(name);
             sceneBuilders[name] = build;
         }
 
