@@ -90,8 +90,9 @@ public class TestLevel_GameController:MonoBehaviour
 				if (Application.loadedLevel != 0)
 					Application.LoadLevel(0);
 
-				// Only numColumn is editable; numRow stays 2 from Start.
-				inGameController.InitLevel(new Level(0, numRow, numColumn, dropSpeed, 0, primaryInitialDifficulty, primaryDifficulty, secondaryTileDifficulty), false, false);
+				// Only numColumn is editable; numRow stays 2 from Start. Rows keep coming until one
+				// reaches the BottomTrigger.
+				inGameController.InitLevel(new Level(0, numRow, numColumn, dropSpeed, int.MaxValue, primaryInitialDifficulty, primaryDifficulty, secondaryTileDifficulty), false, false);
 				ChangeState(GameState.Playing);
 
 				playedTime = Time.time;
