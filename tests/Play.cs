@@ -19,6 +19,8 @@ public sealed class Play : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
         EngineLoop.exceptionCount = 0;
         EngineLoop.quitRequested = false;
+        // The game's static flags outlive a scene, as in Unity; each test starts from a new process's.
+        InGameController.isPause = InGameController.isFreeze = InGameController.isFever = InGameController.canMixColor = false;
         Console.SetOut(output);
         Host.Start(scene);
     }
