@@ -1041,7 +1041,9 @@ public class InGameController : MonoBehaviour, IInputCallback
         if (tutorialController.isTutorial)
         {
             puzzleGenerator.StartLevel(currentLevel, false, isContinue);
-            tutorialController.StartTutorial();
+            // Only the tutorial's own level starts it; each step's level comes from the step loop.
+            if (isNeedLevelUI)
+                tutorialController.StartTutorial();
         }
         else
         {

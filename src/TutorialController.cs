@@ -95,13 +95,13 @@ public partial class TutorialController:MonoBehaviour
 
 	public void NextTutorial()
 	{
+		isReady = false;
 		StartCoroutine ("NextTutorialRoutine");
 	}
 
 	/// <summary>
 	/// Waits until fewer than two fingers touch and the count equals the current step's
-	/// requiredFingers, then steps on. Before the first step currentTutorial is null, so the wait
-	/// never ends unless something else sets it.
+	/// requiredFingers (before the first step, until fewer than two touch), then steps on.
 	/// </summary>
 	IEnumerator NextTutorialRoutine()
 	{
@@ -133,7 +133,7 @@ public partial class TutorialController:MonoBehaviour
 				// Yields at least one frame before checking touches, so this routine never steps
 				// on in the frame it was started.
 				yield return 0;
-				if (Input.touchCount < 2 && currentTutorial != null && Input.touchCount == currentTutorial.requiredFingers)
+				if (Input.touchCount < 2 && (currentTutorial == null || Input.touchCount == currentTutorial.requiredFingers))
 				{
 					foreach (var item in blankObj)
 						item.enabled = true;
@@ -184,8 +184,8 @@ public partial class TutorialController:MonoBehaviour
 				colorSequence.color = Helper.ParseHexColorString(currentTutorial.colorSequence[0]);
 
 			level.numColumn = 2;
-			// Infinite drop speed makes tiles land at once, so the step does not hurry the player.
-			level.tileDropSpeed = Mathf.Infinity;
+			// A dropped row falls one tile height (85) a second to its target near the top.
+			level.tileDropSpeed = 85;
 			level.primaryTileInitialDifficulty = 1;
 			level.primaryTileDifficulty = 1;
 			level.numColor = numSequenceColor;

@@ -138,7 +138,7 @@ namespace UnityEngine
                 var e = pointerEvents.Peek();
                 if (e.Key != 0 && changed) break;
                 pointerEvents.Dequeue();
-                position = e.Value;
+                if (e.Key != -1) position = e.Value;
                 if (e.Key == 1 && !held) { held = down = changed = true; }
                 if (e.Key == -1 && held) { held = false; up = changed = true; }
             }
