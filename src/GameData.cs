@@ -517,8 +517,8 @@ public static class GameData
         {
             if (!PlayerPrefs.HasKey("DidEnterCreditPage"))
             {
-                // Defaults to true on first read.
-                PlayerPrefs.SetString("DidEnterCreditPage", true.ToString());
+                // Defaults to false until the credit page is opened.
+                PlayerPrefs.SetString("DidEnterCreditPage", false.ToString());
             }
             return bool.Parse(PlayerPrefs.GetString("DidEnterCreditPage"));
         }
