@@ -15,6 +15,7 @@ public class PlatformSocialController : MonoBehaviour
     static bool isPendingShowLeaderboard, isPendingShowAchievement;
 
     void Awake() {
+        Init();
     }
 
     public static void Init() {
