@@ -412,6 +412,7 @@ public class InGameController : MonoBehaviour, IInputCallback
     {
         currentLevel = null;
         puzzleGenerator.FinishedLevel();
+        puzzleGenerator.Reset();
         destroyedBlocks = 0;
 
         // A forced tutorial goes back to the main menu; otherwise play starts at level 0.
@@ -1040,10 +1041,13 @@ public class InGameController : MonoBehaviour, IInputCallback
 
         if (tutorialController.isTutorial)
         {
-            puzzleGenerator.StartLevel(currentLevel, false, isContinue);
-            // Only the tutorial's own level starts it; each step's level comes from the step loop.
+            // Only the tutorial's own level starts the generator and the tutorial; a step's level
+            // comes from the step loop and keeps the row a step dropped.
             if (isNeedLevelUI)
+            {
+                puzzleGenerator.StartLevel(currentLevel, false, isContinue);
                 tutorialController.StartTutorial();
+            }
         }
         else
         {

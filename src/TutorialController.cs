@@ -184,8 +184,8 @@ public partial class TutorialController:MonoBehaviour
 				colorSequence.color = Helper.ParseHexColorString(currentTutorial.colorSequence[0]);
 
 			level.numColumn = 2;
-			// A dropped row falls one tile height (85) a second to its target near the top.
-			level.tileDropSpeed = 85;
+			// Infinite drop speed makes tiles land at once, so the step does not hurry the player.
+			level.tileDropSpeed = Mathf.Infinity;
 			level.primaryTileInitialDifficulty = 1;
 			level.primaryTileDifficulty = 1;
 			level.numColor = numSequenceColor;

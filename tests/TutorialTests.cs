@@ -26,14 +26,17 @@ public class TutorialTests
         Assert.Equal("Tap the circle to change your colour.", Message(step1));
         Assert.Equal("Swipe over the palette to paint it.", Message(play.Do(Tap + Hold + "wait 1\nscreen")));
         Assert.Equal("A red row is coming!", Message(play.Do(DoubleTap + Paint + "wait 0.5\nscreen")));
-        Assert.Equal("Double tap to launch your paint at the row.", Message(play.Do("wait 1.5\nscreen")));
+        Assert.Equal("Double tap to launch your paint at the row.", Message(play.Do("wait 2.5\nscreen")));
         TileRowObj row = UnityEngine.Object.FindObjectsOfType<TileRowObj>().Single(r => r.isHasTarget);
         Assert.InRange(row.transform.position.y, 520f, 530f);
-        Assert.Equal(new[] { TileInfo.Color.Red, TileInfo.Color.Red }, row.GetComponentsInChildren<BlockTileObj>().Select(t => t.color).ToArray());
+        Assert.Equal(new[] { TileInfo.Color.Red }, row.GetComponentsInChildren<BlockTileObj>().Select(t => t.color).ToArray());
         Assert.Equal("Hold on the circle, then release over a skill.", Message(play.Do(Tap + Hold + "wait 1\n" + DoubleTap + "screen")));
+        // The launch fired the palette at the dropped row: its block broke or a miss went under it.
+        Assert.True(GameData.numDestroyBlock + GameData.numWrongBlock > 0);
         string last = play.Do(Tap + DoubleTap + Hold + "wait 3\nscreen");
         Assert.Contains("CastSkill Cancel", last);
         Assert.False(GameData.isNeedTutorial);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<BlockTileObj>());
         return last;
     }
 
