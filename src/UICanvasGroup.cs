@@ -39,6 +39,7 @@ public class UICanvasGroup : MonoBehaviour
         canvasGroup.DOKill();
         if (isSet)
         {
+            ResetButton();
             canvasGroup.DOFade(1.0f, time).SetEase(ease).OnComplete(OnActive);
         }
         else

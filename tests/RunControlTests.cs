@@ -1,0 +1,214 @@
+// Issue 4, jobs 9 to 12: skills, pause, the end screen and continuing a run, played through the host.
+// The end screen is reached through InGameController.OnPaletteLifeTriggered, the handler the palette's
+// life trigger calls when a row reaches it (the real fall takes about 33 s at level 0).
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class RunControlTests
+{
+    const string Done = "\"IsNeedTutorial\": \"False\"";
+    const string Skills = Done + ", \"SelectedSkills\": \"Cancel,Freeze,Heal\", \"OwnesSkill_Freeze\": \"true\", \"OwnesSkill_Heal\": \"true\"";
+    // From the main menu to the Playing state (the play button's press animation).
+    const string ToPlaying = "wait 6\nclick Canvas/MainMenu/PlayButtons/PlayButton\nwait 3";
+
+    // Each run of the game is a fresh process; the controller's static flags must not carry over
+    // from an earlier test's run.
+    public RunControlTests()
+    {
+        InGameController.isPause = InGameController.isFever = InGameController.isFreeze = false;
+    }
+
+    static InGameController Game { get { return InGameController.instance; } }
+
+    static PaletteTileObj Tile(int column, int row)
+    {
+        return Game.allInputIiles[column].tileList[row];
+    }
+
+    static float RingScale { get { return Game.skillRing.transform.localScale.x; } }
+
+    static bool SkillButton(int i)
+    {
+        return Game.skillRing.skillButtonList[i].gameObject.activeSelf;
+    }
+
+    static void LoseAllLives()
+    {
+        for (int i = 0; i < 3; i++) Game.OnPaletteLifeTriggered();
+    }
+
+    [Fact]
+    public void HoldShowsTheRingAndReleaseOrButtonCastsCancelHealFreeze()
+    {
+        using (var play = new Play("Main", Skills))
+        {
+            play.Do(ToPlaying + "\ntouch 277.5 98\nwait 0.2\nrelease\nwait 0.3");
+            Assert.Equal(TileInfo.Color.Red, Tile(0, 0).color);
+            Assert.True(SkillButton(0) && SkillButton(1) && SkillButton(2));
+
+            // Hold on the colour circle: the ring opens where the finger is.
+            play.Do("touch 320 700\nwait 0.5");
+            Assert.True(RingScale > 0.9f, "ring scale " + RingScale);
+            Assert.Equal(700 - 568, Game.skillRing.transform.position.y, 1);
+
+            // Straight down is the first segment (Cancel): it clears the palette and is never used up.
+            string o = play.Do("move 320 600\nwait 0.1\nrelease\nwait 0.5");
+            Assert.Contains("CastSkill Cancel", o);
+            Assert.Equal(TileInfo.Color.None, Tile(0, 0).color);
+            Assert.True(RingScale < 0.1f);
+            Assert.True(SkillButton(0) && SkillButton(1) && SkillButton(2));
+
+            // A life lost shrinks the bottom palette row; Heal (to the right) gives it back.
+            Game.OnPaletteLifeTriggered();
+            play.Do("wait 1");
+            Assert.False(Tile(0, 0).gameObject.activeSelf);
+            o = play.Do("touch 320 700\nwait 0.5\nmove 420 700\nwait 0.1\nrelease\nwait 1");
+            Assert.Contains("CastSkill Heal", o);
+            Assert.True(Tile(0, 0).gameObject.activeSelf);
+            Assert.False(SkillButton(1));
+            Assert.Equal(2, Game.skillRing.transform.childCount);
+
+            // Freeze from its button once rows fall: the rows stop.
+            play.Do("wait 8");
+            Transform row = Game.puzzleGenerator.tileParent.GetChild(0);
+            float y = row.position.y;
+            o = play.Do("click Canvas/InGame/SkillButton2\nwait 1");
+            Assert.Contains("CastSkill Freeze", o);
+            Assert.True(y - row.position.y < 5, "row fell from " + y + " to " + row.position.y);
+            y = row.position.y;
+            play.Do("wait 1");
+            Assert.Equal(y, row.position.y);
+            Assert.False(SkillButton(2));
+            Assert.Equal(1, Game.skillRing.transform.childCount);
+
+            // Cancel is what is left on the ring, in every direction.
+            o = play.Do("touch 320 700\nwait 0.5\nmove 420 700\nwait 0.1\nrelease\nwait 0.5");
+            Assert.Contains("CastSkill Cancel", o);
+            Assert.DoesNotContain("CastSkill Heal", o);
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
+    [Fact]
+    public void FeverAndFastReleaseCastFromATwoSegmentRing()
+    {
+        string saved = Done + ", \"SelectedSkills\": \"Fever,FastRelease,None\", \"OwnesSkill_Fever\": \"true\", \"OwnesSkill_FastRelease\": \"true\"";
+        using (var play = new Play("Main", saved))
+        {
+            // Rows are falling after the level banner.
+            play.Do(ToPlaying + "\nwait 9");
+            string o = play.Do("touch 320 700\nwait 0.5\nmove 320 600\nwait 0.1\nrelease\nwait 0.5");
+            Assert.Contains("CastSkill Fever", o);
+            Assert.True(InGameController.isFever);
+            play.Do("touch 277.5 98\nwait 0.2\nrelease\nwait 0.3");
+            Assert.Equal(TileInfo.Color.All, Tile(0, 0).color);
+            Assert.False(SkillButton(0));
+
+            o = play.Do("touch 320 700\nwait 0.5\nmove 320 800\nwait 0.1\nrelease\nwait 0.5");
+            Assert.Contains("CastSkill FastRelease", o);
+            // A finished drag now fires the palette by itself.
+            o = play.Do("touch 277.5 183\nwait 0.2\nmove 362.5 183\nwait 0.1\nrelease\nwait 0.6");
+            Assert.Contains("OnTileDragFinished", o);
+            Assert.Equal(TileInfo.Color.None, Tile(0, 1).color);
+            Assert.Equal(TileInfo.Color.None, Tile(1, 1).color);
+            Assert.Equal(0, Game.skillRing.transform.childCount);
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
+    [Fact]
+    public void PauseResumeRestartAndQuitWorkEveryTime()
+    {
+        using (var play = new Play("Main", Done))
+        {
+            // Escape pauses, even during the level banner.
+            string o = play.Do(ToPlaying + "\nkey Escape\nwait 3.5\nscreen");
+            Assert.True(InGameController.isPause);
+            Assert.Contains("Heyzap: showing a banner", o);
+            Assert.Contains("Canvas/Pause/PausedLabel: " + LocalizationController.Translate("Game_Paused"), o);
+
+            o = play.Do("click Canvas/Pause/ResumeButton\nwait 2.5");
+            Assert.False(InGameController.isPause);
+            Assert.Contains("Heyzap: hiding the banner", o);
+
+            // The pause button pauses once the banner is gone; restart starts level 1 again.
+            play.Do("wait 4\nclick Canvas/InGame/PauseButton\nwait 3.5");
+            Assert.True(InGameController.isPause);
+            o = play.Do("click Canvas/Pause/RestartButton\nwait 3");
+            Assert.Contains("OnRestart", o);
+            Assert.Contains("Analytics: LEVEL {Level=0}", o);
+            Assert.False(InGameController.isPause);
+
+            // The pause menu works again after a restart: quit goes to the main menu.
+            o = play.Do("wait 6\nclick Canvas/InGame/PauseButton\nwait 3.5\nclick Canvas/Pause/QuitButton\nwait 3");
+            Assert.DoesNotContain("not clickable", o);
+            Assert.Contains("OnQuit", o);
+            Assert.Equal(GameState.MainMenu, GameController.currentState);
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
+    // Ends the round once the level has started (its banner and the second before rows fall).
+    static string End(Play play, string before)
+    {
+        play.Do(before + "\nwait 7");
+        LoseAllLives();
+        string o = play.Do("wait 2\nscreen");
+        Assert.Equal(GameState.End, GameController.currentState);
+        return o;
+    }
+
+    [Fact]
+    public void EndScreenVideoPaysThenRestartAndQuitWork()
+    {
+        using (var play = new Play("Main", Done))
+        {
+            play.Do(ToPlaying);
+            Game.AddCoin();
+            Game.AddCoin();
+            string o = End(play, "");
+            Assert.Contains("Canvas/GameEndBoard/Coin: 2" + Environment.NewLine, o);
+            bool x2 = o.Contains("Canvas/GameEndBoard/AdButton/Container/X2: x2");
+            Assert.NotEqual(x2, o.Contains("Canvas/GameEndBoard/AdButton/Container/X3: x3"));
+
+            // The video pays the round's coins once more (x2) or twice more (x3).
+            o = play.Do("click Canvas/GameEndBoard/AdButton\nwait 1\nscreen");
+            Assert.Contains("rewarded video", o);
+            int paid = x2 ? 4 : 6;
+            Assert.Contains("Canvas/GameEndBoard/Coin: " + paid + Environment.NewLine, o);
+            Assert.Equal(paid, GameData.currentCoin);
+
+            o = play.Do("click Canvas/GameEndButtons/RestartButton\nwait 3");
+            Assert.Contains("OnRestart", o);
+            Assert.Equal(GameState.Playing, GameController.currentState);
+
+            // The next end screen's quit works, though the restart had hidden it.
+            End(play, "");
+            o = play.Do("click Canvas/GameEndButtons/QuitButton\nwait 3");
+            Assert.DoesNotContain("not clickable", o);
+            Assert.Equal(GameState.MainMenu, GameController.currentState);
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
+    [Fact]
+    public void EndScreenSkillButtonOpensSkillsAndEscapeQuits()
+    {
+        using (var play = new Play("Main", Done))
+        {
+            End(play, ToPlaying);
+            string o = play.Do("click Canvas/GameEndButtons/SkillButton\nwait 3");
+            Assert.DoesNotContain("not clickable", o);
+            Assert.Equal(GameState.EndSkill, GameController.currentState);
+
+            play.Do("click Canvas/SkillMenu/BackButton\nwait 3");
+            End(play, "click Canvas/MainMenu/PlayButtons/PlayButton\nwait 3");
+            o = play.Do("key Escape\nwait 3");
+            Assert.Contains("OnQuit", o);
+            Assert.Equal(GameState.MainMenu, GameController.currentState);
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+}
