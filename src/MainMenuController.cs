@@ -111,6 +111,7 @@ public class MainMenuController : MonoBehaviour
                 confirmPlayButton.color = color;
             }
             playButton.SetActive(true, true, true);
+            playButtonCanvas.ResetButton();
             settingButton.SetActive(true, true, true);
 
             // Snap back to the plain play button with no animation, hiding any continue choice

@@ -2,7 +2,6 @@
 // The end screen is reached through InGameController.OnPaletteLifeTriggered, the handler the palette's
 // life trigger calls when a row reaches it (the real fall takes about 33 s at level 0).
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +9,8 @@ public class RunControlTests
 {
     const string Done = "\"IsNeedTutorial\": \"False\"";
     const string Skills = Done + ", \"SelectedSkills\": \"Cancel,Freeze,Heal\", \"OwnesSkill_Freeze\": \"true\", \"OwnesSkill_Heal\": \"true\"";
+    // A run left at level 3 with 17 points.
+    const string Continue = "\"CanContinue\": \"True\", \"ContinueLevel\": 2, \"ContinueScore\": 17";
     // From the main menu to the Playing state (the play button's press animation).
     const string ToPlaying = "wait 6\nclick Canvas/MainMenu/PlayButtons/PlayButton\nwait 3";
 
@@ -209,6 +210,70 @@ public class RunControlTests
             Assert.Contains("OnQuit", o);
             Assert.Equal(GameState.MainMenu, GameController.currentState);
             Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
+    [Fact]
+    public void AFreshStartBeginsAtLevel1AndPassingALevelSavesTheRunForTheNextPlay()
+    {
+        string saved = Done + ", \"SelectedSkills\": \"Fever,None,None\", \"OwnesSkill_Fever\": \"true\", " + Continue;
+        using (var play = new Play("Main", saved))
+        {
+            // A fresh start from the continue offer begins at level 1 with no score.
+            string o = play.Do("wait 6\nclick Canvas/MainMenu/PlayButtons/PlayButton\nwait 1\nclick Canvas/MainMenu/PlayButtons/NewGameButton\nwait 4\nscreen");
+            Assert.Equal(GameState.Playing, GameController.currentState);
+            Assert.Contains("Analytics: LEVEL {Level=0}", o);
+            Assert.DoesNotContain("Continue 2", o);
+            Assert.Contains("Canvas/InGame/Score: 0" + Environment.NewLine, o);
+            Assert.Contains("Canvas/InGame/NextLevel/Number: 1" + Environment.NewLine, o);
+            Assert.Equal(0, GameData.continueLevel);
+
+            // Level 1's three rows of two are all down; under Fever one launch of the whole palette
+            // breaks all six blocks.
+            play.Do("wait 13\nclick Canvas/InGame/SkillButton0\nwait 0.2\ntouch 277.5 98\nwait 0.2\nmove 277.5 183\nwait 0.1\nmove 277.5 268\nwait 0.1\nmove 362.5 268\nwait 0.1\nmove 362.5 183\nwait 0.1\nmove 362.5 98\nwait 0.1\nrelease\nwait 0.3");
+            o = play.Do("touch 320 183\nrelease\ntouch 320 183\nrelease\nwait 9");
+            Assert.Contains("Analytics: LEVEL {Level=1}", o);
+            Assert.Equal(1, GameData.continueLevel);
+            int score = GameData.continueScore;
+            Assert.True(score >= 6, "score " + score);
+
+            // Left through the pause menu's quit, the run is kept and Play offers it.
+            play.Do("click Canvas/InGame/PauseButton\nwait 3.5\nclick Canvas/Pause/QuitButton\nwait 3");
+            Assert.Equal(GameState.MainMenu, GameController.currentState);
+            Assert.True(GameData.canContinue);
+            Assert.Equal(score, GameData.continueScore);
+            o = play.Do("click Canvas/MainMenu/PlayButtons/PlayButton\nwait 1\nscreen");
+            Assert.Contains("Canvas/MainMenu/PlayButtons/ContinueLevel: Lv.2" + Environment.NewLine, o);
+
+            // The offer's buttons work a second time in the session.
+            o = play.Do("click Canvas/MainMenu/PlayButtons/NewGameButton\nwait 4");
+            Assert.DoesNotContain("not clickable", o);
+            Assert.Equal(GameState.Playing, GameController.currentState);
+            Assert.Contains("Analytics: LEVEL {Level=0}", o);
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
+    [Fact]
+    public void ContinueResumesTheSavedLevelAndScoreAfterTheVideoOrAtOnceWhenPremium()
+    {
+        string saved = Done + ", " + Continue;
+        foreach (bool premium in new[] { false, true })
+        {
+            using (var play = new Play("Main", saved + ", \"IsPremium\": \"" + premium + "\""))
+            {
+                string o = play.Do("wait 6\nclick Canvas/MainMenu/PlayButtons/PlayButton\nwait 1\nscreen");
+                Assert.Contains("Canvas/MainMenu/PlayButtons/ContinueLevel: Lv.3" + Environment.NewLine, o);
+                o = play.Do("click Canvas/MainMenu/PlayButtons/ContinueButton\nwait 4\nscreen");
+                Assert.Equal(!premium, o.Contains("Heyzap: showing a rewarded video"));
+                Assert.Equal(GameState.Playing, GameController.currentState);
+                Assert.Contains("Continue 2", o);
+                Assert.Contains("Analytics: LEVEL {Level=2}", o);
+                Assert.Contains("Canvas/InGame/Score: 17" + Environment.NewLine, o);
+                Assert.Contains("Canvas/InGame/NextLevel/Number: 3" + Environment.NewLine, o);
+                Assert.False(GameData.canContinue);
+                Assert.Equal(0, EngineLoop.exceptionCount);
+            }
         }
     }
 }
