@@ -431,7 +431,7 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     public void OnPauseButtonPressed()
     {
-        if(GameController.currentState != GameState.Playing) { return; }
+        if(GameController.currentState != GameState.Playing || !inGameView.pauseButton.interactable) { return; }
         if (isPause) { return; }
 
         AudioController.PlaySFX(AudioController.SFXType.Action);

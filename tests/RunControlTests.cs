@@ -124,8 +124,12 @@ public class RunControlTests
     {
         using (var play = new Play("Main", Done))
         {
-            // Escape pauses, even during the level banner.
-            string o = play.Do(ToPlaying + "\nkey Escape\nwait 3.5\nscreen");
+            // Not during the level banner (the level would start behind the main menu after a quit).
+            play.Do(ToPlaying + "\nkey Escape\nwait 1");
+            Assert.False(InGameController.isPause);
+
+            // Escape pauses once the banner is gone: pause menu and banner ad.
+            string o = play.Do("wait 4.5\nkey Escape\nwait 3.5\nscreen");
             Assert.True(InGameController.isPause);
             Assert.Contains("Heyzap: showing a banner", o);
             Assert.Contains("Canvas/Pause/PausedLabel: " + LocalizationController.Translate("Game_Paused"), o);
@@ -134,8 +138,8 @@ public class RunControlTests
             Assert.False(InGameController.isPause);
             Assert.Contains("Heyzap: hiding the banner", o);
 
-            // The pause button pauses once the banner is gone; restart starts level 1 again.
-            play.Do("wait 4\nclick Canvas/InGame/PauseButton\nwait 3.5");
+            // The pause button pauses too; restart starts level 1 again.
+            play.Do("click Canvas/InGame/PauseButton\nwait 3.5");
             Assert.True(InGameController.isPause);
             o = play.Do("click Canvas/Pause/RestartButton\nwait 3");
             Assert.Contains("OnRestart", o);
