@@ -288,7 +288,11 @@ static class Scenes
         nextLevel.SetActive(false);
         GameObject mix = UI("MixTutorial", play.transform, 0, 0, 640, 300, typeof(CanvasGroup));
         inGameView.mixTutorialGroup = Hidden(mix.GetComponent<CanvasGroup>());
-        inGameView.mixTutorialGraphics = new Graphic[] { Label("Message", mix.transform, 0, 40, "", "Game_MixColor"), Img("Palette", mix.transform, 0, -60, 200, 60) };
+        Text mixMessage = Label("Message", mix.transform, 0, 40, "", "Game_MixColor");
+        Image mixPalette = Img("Palette", mix.transform, 0, -60, 200, 60);
+        mixMessage.color = mixPalette.color = new Color(1, 1, 1, 0);
+        inGameView.mixTutorialGraphics = new Graphic[] { mixMessage, mixPalette };
+        mix.SetActive(false);
         inGameView.tutorialController = tutorial;
 
         tutorial.inGameController = inGame;

@@ -190,7 +190,34 @@ public class InGameView : MonoBehaviour {
 	}
 
     public IEnumerator MixTutorialRoutine() {
-        yield return null;
+        pauseButton.interactable = false;
+
+        mixTutorialGroup.alpha = 1;
+        mixTutorialGroup.gameObject.SetActive(true);
+        yield return new WaitForSeconds(1);
+
+        Graphic[] group = mixTutorialGraphics;
+        for(int i = 0; i < group.Length; i++) {
+            Graphic graphic = group[i];
+            graphic.DOFade(1, 1).SetEase(Ease.Linear);
+            yield return new WaitForSeconds(1);
+        }
+
+        yield return new WaitForSeconds(1.5f);
+
+        mixTutorialGroup.DOFade(0, 1);
+        yield return new WaitForSeconds(1);
+
+        group = mixTutorialGraphics;
+        for(int i = 0; i < group.Length; i++) {
+            Graphic graphic = group[i];
+            graphic.DOFade(0, 0).SetEase(Ease.Linear);
+        }
+
+        yield return 0;
+
+        mixTutorialGroup.gameObject.SetActive(false);
+        pauseButton.interactable = true;
     }
 
     /// <summary>
