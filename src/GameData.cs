@@ -517,8 +517,7 @@ public static class GameData
         {
             if (!PlayerPrefs.HasKey("DidEnterCreditPage"))
             {
-                // Defaults to true on first read.
-                PlayerPrefs.SetString("DidEnterCreditPage", true.ToString());
+                PlayerPrefs.SetString("DidEnterCreditPage", false.ToString());
             }
             return bool.Parse(PlayerPrefs.GetString("DidEnterCreditPage"));
         }

@@ -227,9 +227,8 @@ public class RunTests
         using (Play play = StartRun())
         {
             Assert.True(WaitFor(play, () => Blocks().Count > 0 && Blocks().All(column => column.Count > 0), 12), "a row of blocks comes");
-            BlockTileObj bottom = Blocks()[1][0];
             Assert.Equal(2, ClearRows(play, 1));
-            Assert.False(bottom.gameObject.activeInHierarchy, "the matched block breaks");
+            Assert.Equal(2, GameData.numDestroyBlock);
             Assert.True(InGameController.instance.inGameView.feverBar_fill.fillAmount > 0, "the fever bar fills");
             play.Do("wait 0.5");
             Assert.True(Score() > 0, "the score rises");
@@ -242,6 +241,7 @@ public class RunTests
             Assert.Equal(TileInfo.Color.None, Tile(0, 0).color);
             List<BlockTileObj> column0 = Blocks()[0];
             Assert.True(column0.Count > before, "a block is added to the column");
+            Assert.Equal(1, GameData.numWrongBlock);
             Assert.True(column0[0].isRotten, "the added block is rotten and at the bottom");
             Assert.Equal(0, EngineLoop.exceptionCount);
         }
@@ -347,7 +347,7 @@ public class RunTests
     public void ARowReachingThePaletteCostsALifeAndNoLifeLeftShowsTheEndScreen()
     {
         using (new LevelChange(0, level => level.tileDropSpeed = 100))
-        using (var play = new Play("Main", NoTutorial))
+        using (var play = new Play("Main", NoTutorial + ", \"NumDestroyBlock\": 100"))
         {
             // Signed in from the main menu's leaderboard button, the end screen shows the rank.
             play.Do("wait 6\nclick Canvas/MainMenu/Buttons/LeaderboardButton\nwait 0.5\nclick Canvas/MainMenu/PlayButtons/PlayButton\nwait 1");
@@ -364,7 +364,10 @@ public class RunTests
             Assert.Contains("Canvas/GameEndBoard/Rank: " + LocalizationController.Translate("Game_Rank") + " #1" + Environment.NewLine, end);
             Assert.Equal(56, InGameController.instance.inGameView.gameEndBoard.anchoredPosition.y, 0);
             Assert.Contains("Heyzap: showing an interstitial", play.All);
-            Assert.Contains("Complete Acheievement", play.All);
+            // Achievements are checked: 100 broken blocks unlocks one; the credits page was never opened.
+            Assert.True(GameData.IsAchievementUnlocked("roloc.achv.block"));
+            Assert.False(GameData.IsAchievementUnlocked("roloc.achv.creditpage"));
+            Assert.False(GameData.IsAchievementUnlocked("roloc.achv.score"));
             Assert.Equal(1, GameData.completedGame);
             Assert.Equal(0, EngineLoop.exceptionCount);
         }
