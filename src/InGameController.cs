@@ -82,6 +82,8 @@ public class InGameController : MonoBehaviour, IInputCallback
             else
             {
                 paletteLifeTrigger.boxCollider.size = new Vector3(1, _life, 1);
+                // The top stays at the palette's top row, so the row that took the life is not met again.
+                paletteLifeTrigger.boxCollider.center = new Vector3(0, (maxLife - _life) / 2f, 0);
             }
         }
     }

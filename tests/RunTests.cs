@@ -352,8 +352,10 @@ public class RunTests
             // Signed in from the main menu's leaderboard button, the end screen shows the rank.
             play.Do("wait 6\nclick Canvas/MainMenu/Buttons/LeaderboardButton\nwait 0.5\nclick Canvas/MainMenu/PlayButtons/PlayButton\nwait 1");
             Assert.True(WaitFor(play, () => Tile(0, 0).transform.localScale.x < 1, 18, 0.1f), "a row reaches the palette");
-            Assert.Equal(1, Tile(0, 1).transform.localScale.x);
             Assert.True(Tile(1, 0).transform.localScale.x < 1, "the lowest palette row shrinks away");
+            // One row, one life: the next life goes only when the next row (85 higher) arrives.
+            play.Do("wait 0.6");
+            Assert.Equal(1, Tile(0, 1).transform.localScale.x);
             Assert.Equal(GameState.Playing, GameController.currentState);
             Assert.True(WaitFor(play, () => GameController.currentState == GameState.End, 4), "the round ends");
             string end = play.Do("wait 1.5\nscreen");
