@@ -572,6 +572,8 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     public void Reset()
     {
+        StopRunRoutines();
+
         inGameView.Reset();
 
         puzzleGenerator.Reset();
@@ -1030,6 +1032,18 @@ public class InGameController : MonoBehaviour, IInputCallback
 
         puzzleGenerator.StopGenerate();
         puzzleGenerator.Reset();
+        StopRunRoutines();
+    }
+
+    /// <summary>
+    /// The run's fever, freeze, fast release and level change end with it.
+    /// </summary>
+    private void StopRunRoutines()
+    {
+        StopAllCoroutines();
+        isFever = isFreeze = isFastRelease = isFinishingLevel = false;
+        EffectController.instance.StopFeverEffect();
+        AudioController.SetBackgroundAudioPitch(1);
     }
 
     #region Coroutine

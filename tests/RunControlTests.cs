@@ -155,6 +155,41 @@ public class RunControlTests
         }
     }
 
+    [Fact]
+    public void ARestartDuringFeverEndsTheFever()
+    {
+        string saved = Done + ", \"SelectedSkills\": \"Fever,None,None\", \"OwnesSkill_Fever\": \"true\"";
+        using (var play = new Play("Main", saved))
+        {
+            play.Do(ToPlaying + "\nwait 6\nclick Canvas/InGame/SkillButton0\nwait 0.5");
+            Assert.True(InGameController.isFever);
+            play.Do("click Canvas/InGame/PauseButton\nwait 3.5\nclick Canvas/Pause/RestartButton\nwait 3");
+            Assert.False(InGameController.isFever);
+            // The new run's blocks don't all match: a fever no longer counts down on its own.
+            play.Do("wait 10");
+            Assert.False(InGameController.isFever);
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
+    [Fact]
+    public void QuittingWhileTheNextLevelComesStartsNoLevelBehindTheMenu()
+    {
+        string saved = Done + ", \"SelectedSkills\": \"Fever,None,None\", \"OwnesSkill_Fever\": \"true\"";
+        using (var play = new Play("Main", saved))
+        {
+            // Under Fever one launch of the whole palette breaks level 1's six blocks.
+            play.Do(ToPlaying + "\nwait 12\nclick Canvas/InGame/SkillButton0\nwait 0.2\ntouch 277.5 98\nwait 0.2\nmove 277.5 183\nwait 0.1\nmove 277.5 268\nwait 0.1\nmove 362.5 268\nwait 0.1\nmove 362.5 183\nwait 0.1\nmove 362.5 98\nwait 0.1\nrelease\nwait 0.3");
+            string o = play.Do("touch 320 183\nrelease\ntouch 320 183\nrelease\nwait 0.5\nclick Canvas/InGame/PauseButton\nwait 3.5\nclick Canvas/Pause/QuitButton\nwait 8");
+            Assert.Contains("NextLevelRoutine", o);
+            Assert.Contains("OnQuit", o);
+            Assert.DoesNotContain("Start Level 1", o.Substring(o.IndexOf("OnQuit")));
+            Assert.Equal(GameState.MainMenu, GameController.currentState);
+            Assert.Equal(0, InGameController.instance.puzzleGenerator.GetNumBlockTile());
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
     // Ends the round once the level has started (its banner and the second before rows fall).
     static string End(Play play, string before)
     {
