@@ -13,13 +13,9 @@ public class RunControlTests
     const string Continue = "\"CanContinue\": \"True\", \"ContinueLevel\": 2, \"ContinueScore\": 17";
     // From the main menu to the Playing state (the play button's press animation).
     const string ToPlaying = "wait 6\nclick Canvas/MainMenu/PlayButtons/PlayButton\nwait 3";
-
-    // Each run of the game is a fresh process; the controller's static flags must not carry over
-    // from an earlier test's run.
-    public RunControlTests()
-    {
-        InGameController.isPause = InGameController.isFever = InGameController.isFreeze = false;
-    }
+    const string FeverEquipped = Done + ", \"SelectedSkills\": \"Fever,None,None\", \"OwnesSkill_Fever\": \"true\"";
+    // Casts Fever from its button and paints the whole palette of level 1's two columns.
+    const string FeverPaintsThePalette = "\nclick Canvas/InGame/SkillButton0\nwait 0.2\ntouch 277.5 98\nwait 0.2\nmove 277.5 183\nwait 0.1\nmove 277.5 268\nwait 0.1\nmove 362.5 268\nwait 0.1\nmove 362.5 183\nwait 0.1\nmove 362.5 98\nwait 0.1\nrelease\nwait 0.3";
 
     static InGameController Game { get { return InGameController.instance; } }
 
@@ -158,7 +154,7 @@ public class RunControlTests
     [Fact]
     public void ARestartDuringFeverEndsTheFever()
     {
-        string saved = Done + ", \"SelectedSkills\": \"Fever,None,None\", \"OwnesSkill_Fever\": \"true\"";
+        string saved = FeverEquipped;
         using (var play = new Play("Main", saved))
         {
             play.Do(ToPlaying + "\nwait 6\nclick Canvas/InGame/SkillButton0\nwait 0.5");
@@ -175,11 +171,11 @@ public class RunControlTests
     [Fact]
     public void QuittingWhileTheNextLevelComesStartsNoLevelBehindTheMenu()
     {
-        string saved = Done + ", \"SelectedSkills\": \"Fever,None,None\", \"OwnesSkill_Fever\": \"true\"";
+        string saved = FeverEquipped;
         using (var play = new Play("Main", saved))
         {
             // Under Fever one launch of the whole palette breaks level 1's six blocks.
-            play.Do(ToPlaying + "\nwait 12\nclick Canvas/InGame/SkillButton0\nwait 0.2\ntouch 277.5 98\nwait 0.2\nmove 277.5 183\nwait 0.1\nmove 277.5 268\nwait 0.1\nmove 362.5 268\nwait 0.1\nmove 362.5 183\nwait 0.1\nmove 362.5 98\nwait 0.1\nrelease\nwait 0.3");
+            play.Do(ToPlaying + "\nwait 12" + FeverPaintsThePalette);
             string o = play.Do("touch 320 183\nrelease\ntouch 320 183\nrelease\nwait 0.5\nclick Canvas/InGame/PauseButton\nwait 3.5\nclick Canvas/Pause/QuitButton\nwait 8");
             Assert.Contains("NextLevelRoutine", o);
             Assert.Contains("OnQuit", o);
@@ -255,7 +251,7 @@ public class RunControlTests
     [Fact]
     public void AFreshStartBeginsAtLevel1AndPassingALevelSavesTheRunForTheNextPlay()
     {
-        string saved = Done + ", \"SelectedSkills\": \"Fever,None,None\", \"OwnesSkill_Fever\": \"true\", " + Continue;
+        string saved = FeverEquipped + ", " + Continue;
         using (var play = new Play("Main", saved))
         {
             // A fresh start from the continue offer begins at level 1 with no score.
@@ -269,7 +265,7 @@ public class RunControlTests
 
             // Level 1's three rows of two are all down; under Fever one launch of the whole palette
             // breaks all six blocks.
-            play.Do("wait 13\nclick Canvas/InGame/SkillButton0\nwait 0.2\ntouch 277.5 98\nwait 0.2\nmove 277.5 183\nwait 0.1\nmove 277.5 268\nwait 0.1\nmove 362.5 268\nwait 0.1\nmove 362.5 183\nwait 0.1\nmove 362.5 98\nwait 0.1\nrelease\nwait 0.3");
+            play.Do("wait 13" + FeverPaintsThePalette);
             o = play.Do("touch 320 183\nrelease\ntouch 320 183\nrelease\nwait 9");
             Assert.Contains("Analytics: LEVEL {Level=1}", o);
             Assert.Equal(1, GameData.continueLevel);
