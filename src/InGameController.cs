@@ -997,7 +997,7 @@ public class InGameController : MonoBehaviour, IInputCallback
             if (GameData.canContinue && GameData.continueLevel > 0)
             {
                 Debug.Log("Continue " + GameData.continueLevel);
-                InitLevel(Level.GetByID(GameData.continueLevel), true, true);
+                InitLevel(Level.GetByID(GameData.continueLevel, null), true, true);
 
                 if (currentLevel.canMix)
                 {
@@ -1160,32 +1160,7 @@ public class InGameController : MonoBehaviour, IInputCallback
         // which shows currentLevel.id + 1.
         yield return inGameView.StartCoroutine("NextLevelRoutine", nextLevelID + 1);
 
-        Level nextLevel = Level.GetByID(nextLevelID);
-
-        if (nextLevel == null)
-        {
-            // Past the last defined level the current Level object is reused and mutated in place,
-            // so each extra level keeps the earlier increases and adds one random harder setting.
-            nextLevel = currentLevel;
-            nextLevel.id = nextLevelID;
-
-            int random = Random.Range(0, 4);
-            switch (random)
-            {
-                case 0:
-                    nextLevel.scoreToComplete += 1;
-                    break;
-                case 1:
-                    nextLevel.tileDropSpeed += 1;
-                    break;
-                case 2:
-                    nextLevel.primaryTileDifficulty += 0.05F;
-                    break;
-                case 3:
-                    nextLevel.secondaryTileDifficulty += 0.05F;
-                    break;
-            }
-        }
+        Level nextLevel = Level.GetByID(nextLevelID, currentLevel);
 
         // The mix tutorial plays the first time a level allows mixing.
         if(!canMixColor && nextLevel.canMix)

@@ -159,6 +159,43 @@ public class Level {
 		
 		return null;
 	}
+
+	/// <summary>
+	/// Gets the level with this id; past the last defined level, a copy of the previous level (or,
+	/// when none is given, of the last defined one) with this id and one random harder setting, so
+	/// each extra level keeps the earlier increases and the loaded list is not changed.
+	/// </summary>
+	/// <returns>The level.</returns>
+	/// <param name="id">Identifier.</param>
+	/// <param name="previous">The level played before it, or null.</param>
+	public static Level GetByID( int id, Level previous ) {
+		Level nextLevel = GetByID(id);
+
+		if (nextLevel == null)
+		{
+			nextLevel = (Level)(previous ?? levels[levels.Count - 1]).MemberwiseClone();
+			nextLevel.id = id;
+
+			int random = Random.Range(0, 4);
+			switch (random)
+			{
+				case 0:
+					nextLevel.scoreToComplete += 1;
+					break;
+				case 1:
+					nextLevel.tileDropSpeed += 1;
+					break;
+				case 2:
+					nextLevel.primaryTileDifficulty += 0.05F;
+					break;
+				case 3:
+					nextLevel.secondaryTileDifficulty += 0.05F;
+					break;
+			}
+		}
+
+		return nextLevel;
+	}
 	
 	/// <summary>
 	/// Reads the levels.

@@ -321,23 +321,61 @@ public class RunTests
         }
     }
 
+    static Level Running()
+    {
+        return (Level)typeof(InGameController).GetField("currentLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(InGameController.instance);
+    }
+
+    /// <summary>How many of the level's settings are above the listed level's.</summary>
+    static int Harder(Level level, Level listed)
+    {
+        return (level.scoreToComplete > listed.scoreToComplete ? 1 : 0) + (level.tileDropSpeed > listed.tileDropSpeed ? 1 : 0)
+            + (level.primaryTileDifficulty > listed.primaryTileDifficulty ? 1 : 0) + (level.secondaryTileDifficulty > listed.secondaryTileDifficulty ? 1 : 0);
+    }
+
     [Fact]
-    public void PastTheLastLevelHarderLevelsKeepComing()
+    public void PastTheLastLevelAHarderLevelComesAndALaterRunStillPlaysTheListedLevels()
     {
         Level last = Level.GetByID(4);
         using (new LevelChange(4, level => { }))
         using (Play play = ContinueRun(4, 0))
         {
             Assert.Null(Level.GetByID(5));
-            int toComplete = last.scoreToComplete;
-            float speed = last.tileDropSpeed, primary = last.primaryTileDifficulty, secondary = last.secondaryTileDifficulty;
             ClearLevel(play, 6, 14);
             Assert.True(WaitFor(play, () => Screen(play).Contains("Canvas/InGame/NextLevel/Number: 6" + Environment.NewLine), 5), "the level 6 banner");
             Assert.True(WaitFor(play, () => play.All.Contains("Start Level 5"), 9), "a sixth level starts");
-            Assert.Equal(5, last.id);
-            int harder = (last.scoreToComplete > toComplete ? 1 : 0) + (last.tileDropSpeed > speed ? 1 : 0)
-                + (last.primaryTileDifficulty > primary ? 1 : 0) + (last.secondaryTileDifficulty > secondary ? 1 : 0);
-            Assert.Equal(1, harder);
+            Assert.Equal(5, Running().id);
+            Assert.Equal(1, Harder(Running(), last));
+            Assert.Equal(4, ShownColumns().Count);
+
+            // The listed level is kept: a later run in the same program goes on from id 3 to the listed id 4.
+            play.Do("click Canvas/InGame/PauseButton\nwait 3.5\nclick Canvas/Pause/QuitButton\nwait 3");
+            Assert.Equal(4, last.id);
+            GameData.canContinue = true;
+            GameData.continueLevel = 3;
+            int from = play.All.Length;
+            play.Do("click Canvas/MainMenu/PlayButtons/PlayButton\nwait 1\nclick Canvas/MainMenu/PlayButtons/ContinueButton\nwait 2.5");
+            ClearLevel(play, 5, 14);
+            Assert.True(WaitFor(play, () => Screen(play).Contains("Canvas/InGame/NextLevel/Number: 5" + Environment.NewLine), 5), "the level 5 banner");
+            Assert.True(WaitFor(play, () => play.All.IndexOf("Start Level 4", from) > 0, 9), "the fifth level starts");
+            Assert.Same(last, Running());
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
+    [Fact]
+    public void ContinuingALevelPastTheListResumesThatLevelWithTheSavedScore()
+    {
+        Level last = Level.GetByID(4);
+        using (new LevelChange(4, level => { }))
+        using (Play play = ContinueRun(5, 40))
+        {
+            Assert.Contains("Continue 5", play.All);
+            Assert.Contains("Canvas/InGame/NextLevel/Number: 6" + Environment.NewLine, Screen(play));
+            Assert.True(WaitFor(play, () => play.All.Contains("Start Level 5"), 9), "the sixth level starts");
+            Assert.Equal(40, Score());
+            Assert.Equal(1, Harder(Running(), last));
+            Assert.Equal(4, last.id);
             Assert.Equal(4, ShownColumns().Count);
             Assert.Equal(0, EngineLoop.exceptionCount);
         }
