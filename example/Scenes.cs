@@ -27,6 +27,7 @@ static class Scenes
     static IAPController iap;
     static LoadingMenuController loadingMenu;
     static GameMenuController gameMenu;
+    static MainMenuController mainMenu;
     static SocialController social;
 
     #region Scenes
@@ -36,11 +37,15 @@ static class Scenes
         Services();
         PlayField();
         InGameUI();
-        Dialogs();
         MainMenu();
         SettingMenu();
         SkillMenu();
         StoreMenu();
+        // After the screens (Unity's script execution order): the dialogs and the IAP store see Escape
+        // after the screen below them, so one Escape is taken by one of them.
+        Dialogs();
+        mainMenu.gameMenuController = gameMenu;
+        BottomTrigger();
         Init();
         // Last, so every menu has subscribed when its Start announces the MainMenu state.
         Root<GameController>("GameController").gameView = gameView;
@@ -54,9 +59,7 @@ static class Scenes
         InGameUI();
         Dialogs();
         Root<TestLevel_GameController>("TestLevel_GameController").inGameController = inGame;
-        BoxCollider bottom = Obj("BottomTrigger", null, new Vector3(0, -620, 0), typeof(BoxCollider), typeof(BottomTrigger)).GetComponent<BoxCollider>();
-        bottom.isTrigger = true;
-        bottom.size = new Vector3(640, 40, 100);
+        BottomTrigger();
     }
 
     public static void Debug()
@@ -401,9 +404,8 @@ static class Scenes
     static void MainMenu()
     {
         GameObject menu = UI("MainMenu", canvas, 0, 0, 640, 1136, typeof(CanvasGroup), typeof(UICanvasGroup), typeof(MainMenuController));
-        MainMenuController main = menu.GetComponent<MainMenuController>();
+        MainMenuController main = mainMenu = menu.GetComponent<MainMenuController>();
         main.mainmenuGroup = MakeGroup(menu, 0);
-        main.gameMenuController = gameMenu;
 
         main.titleCanvas = Group("Title", menu.transform, 0);
         main.titles = new RectTransform[5];
@@ -540,6 +542,14 @@ static class Scenes
         store.storeMenuGroup = MakeGroup(menu, 0);
         Label("Title", menu.transform, 0, 450, "", "Store_Title", 60);
         store.backButton = MenuButton("BackButton", menu.transform, -250, 480, UGUIMenuButton.Size.S, "Setting_Back", store.OnBackButtonPressed);
+    }
+
+    /// <summary>Below the screen: a row that falls past the palette ends the round.</summary>
+    static void BottomTrigger()
+    {
+        BoxCollider bottom = Obj("BottomTrigger", null, new Vector3(0, -620, 0), typeof(BoxCollider), typeof(BottomTrigger)).GetComponent<BoxCollider>();
+        bottom.isTrigger = true;
+        bottom.size = new Vector3(640, 40, 100);
     }
 
     static void Init()

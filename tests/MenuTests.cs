@@ -267,6 +267,22 @@ public class MenuTests
 
     #region Dialogs
     [Fact]
+    public void OneEscapeIsTakenByOneScreenTheStoreGoesBackToSettingsAndTheQuitDialogCloses()
+    {
+        using (var play = new Play("Main", Done))
+        {
+            play.Do(ToSettings + "click Canvas/SettingMenu/StoreButton\nwait 1.2\nkey Escape\nwait 3");
+            Assert.Equal(GameState.Setting, GameController.currentState);
+            RectTransform dialog = Find<GameMenuController>().okCancelDialog;
+            play.Do("click Canvas/SettingMenu/BackButton\nwait 3\nkey Escape\nwait 1.2");
+            Assert.Equal(Vector2.zero, dialog.anchoredPosition);
+            play.Do("key Escape\nwait 1.2");
+            Assert.Equal(new Vector2(0, 900), dialog.anchoredPosition);
+            Assert.Equal(GameState.MainMenu, GameController.currentState);
+        }
+    }
+
+    [Fact]
     public void EscapeOnTheMainMenuAsksToQuitCancelClosesOKQuits()
     {
         using (var play = new Play("Main", Done))

@@ -414,6 +414,20 @@ public class RunTests
     }
 
     [Fact]
+    public void ARowThatFallsPastThePaletteAndOffTheScreenEndsTheRound()
+    {
+        using (new LevelChange(0, level => { level.scoreToComplete = 1; level.tileDropSpeed = 300; }))
+        using (Play play = StartRun())
+        {
+            Assert.True(WaitFor(play, () => Tile(0, 0).transform.localScale.x < 1, 12, 0.1f), "the row reaches the palette");
+            Assert.Equal(GameState.Playing, GameController.currentState);
+            Assert.True(WaitFor(play, () => GameController.currentState == GameState.End, 4), "the round ends");
+            Assert.Equal(1, Tile(0, 1).transform.localScale.x);
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
+    [Fact]
     public void AFullFeverBarStartsFeverWhereEveryTilePaintsAllAndEveryLaunchMatches()
     {
         using (new LevelChange(0, level => { level.scoreToComplete = 30; level.tileDropSpeed = 100; }))
