@@ -28,7 +28,9 @@ public class TileRowObj : MonoBehaviour
 
 	void Update () 
 	{
-		if(InGameController.isPause || InGameController.isFreeze)
+		// While a tutorial step shows, only the row the step drops moves (to its target); rows that a
+		// missed launch adds under it wait, so the step does not hurry the player.
+		if(InGameController.isPause || InGameController.isFreeze || (TutorialController.instance.isTutorial && !isHasTarget))
 			return;
 
 		// With a target, the row stops once the remaining distance drops below zero.

@@ -184,7 +184,8 @@ public partial class TutorialController:MonoBehaviour
 				colorSequence.color = Helper.ParseHexColorString(currentTutorial.colorSequence[0]);
 
 			level.numColumn = 2;
-			// Infinite drop speed makes tiles land at once, so the step does not hurry the player.
+			// The speed goes unused: a step keeps the tutorial level's generator, and while a step
+			// shows only its dropped row moves (TileRowObj), so the step does not hurry the player.
 			level.tileDropSpeed = Mathf.Infinity;
 			level.primaryTileInitialDifficulty = 1;
 			level.primaryTileDifficulty = 1;

@@ -64,6 +64,26 @@ public class TutorialTests
     }
 
     [Fact]
+    public void AMissedLaunchThenALongWaitAtTheSkillStepStillFinishesWithEveryLife()
+    {
+        using (var play = new Play())
+        {
+            play.Do("wait 6\nclick Canvas/MainMenu/PlayButtons/PlayButton\nwait 8.5\n" + Tap + Paint + "wait 3");
+            // The launch step's palette is random; its first tile made blue misses the red row.
+            InGameController.instance.allInputIiles[0].tileList[0].SetColor(TileInfo.Color.Blue);
+            play.Do(DoubleTap + "wait 30");
+            Assert.Equal("Hold on the circle, then release over a skill.", Message(play.Do("screen")));
+            Assert.True(GameData.numWrongBlock > 0);
+            string after = play.Do(Hold + "wait 3\nscreen");
+            Assert.Contains("Canvas/InGame/NextLevel/Number: 1", after);
+            Assert.DoesNotContain("GAME_END", play.All);
+            Assert.Equal(GameState.Playing, GameController.currentState);
+            Assert.All(InGameController.instance.allInputIiles.Take(2).SelectMany(c => c.tileList), tile => Assert.True(tile.gameObject.activeSelf));
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
+    }
+
+    [Fact]
     public void SettingsTutorialReturnsToTheMainMenu()
     {
         using (var play = new Play("Main", "\"IsNeedTutorial\": \"False\""))
