@@ -70,7 +70,7 @@ public class TutorialTests
         {
             play.Do("wait 6\nclick Canvas/MainMenu/PlayButtons/PlayButton\nwait 8.5\n" + Tap + Paint + "wait 3");
             // The launch step's palette is random; its first tile made blue misses the red row.
-            InGameController.instance.allInputIiles[0].tileList[0].SetColor(TileInfo.Color.Blue);
+            InGameController.instance.allInputIiles[0].tileList[0].Reset(TileInfo.Color.Blue);
             play.Do(DoubleTap + "wait 30");
             Assert.Equal("Hold on the circle, then release over a skill.", Message(play.Do("screen")));
             Assert.True(GameData.numWrongBlock > 0);
