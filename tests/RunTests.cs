@@ -19,12 +19,14 @@ public class RunTests
         return play;
     }
 
+    /// <summary>After Play, the continue offer's button and its video.</summary>
+    const string ThenContinue = "wait 1\nclick Canvas/MainMenu/PlayButtons/ContinueButton\nwait 2.5";
+
     /// <summary>Plays from the saved continue data (level and score) through the menu's continue
     /// button and its video.</summary>
     static Play ContinueRun(int level, int score)
     {
-        return StartRun(", \"ContinueLevel\": " + level + ", \"ContinueScore\": " + score + ", \"CanContinue\": \"True\"",
-            "wait 1\nclick Canvas/MainMenu/PlayButtons/ContinueButton\nwait 2.5");
+        return StartRun(", \"ContinueLevel\": " + level + ", \"ContinueScore\": " + score + ", \"CanContinue\": \"True\"", ThenContinue);
     }
 
     static List<TileColumnObj> ShownColumns()
@@ -354,7 +356,7 @@ public class RunTests
             GameData.canContinue = true;
             GameData.continueLevel = 3;
             int from = play.All.Length;
-            play.Do("click Canvas/MainMenu/PlayButtons/PlayButton\nwait 1\nclick Canvas/MainMenu/PlayButtons/ContinueButton\nwait 2.5");
+            play.Do("click Canvas/MainMenu/PlayButtons/PlayButton\n" + ThenContinue);
             ClearLevel(play, 5, 14);
             Assert.True(WaitFor(play, () => Screen(play).Contains("Canvas/InGame/NextLevel/Number: 5" + Environment.NewLine), 5), "the level 5 banner");
             Assert.True(WaitFor(play, () => play.All.IndexOf("Start Level 4", from) > 0, 9), "the fifth level starts");
