@@ -39,7 +39,11 @@ public class GameConfig : ScriptableObject
     {
         get
         {
+#if UNITY_IOS
+            return iOSBuildInfo;
+#else
             return androidBuildInfo;
+#endif
         }
     }
     #endregion

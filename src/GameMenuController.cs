@@ -52,14 +52,13 @@ public class GameMenuController : MenuController {
 
     #region PopupDialog
     /// <summary>
-    /// The OK callback runs before dismissal. Dismissal then also runs the cancel callback, so both
-    /// fire when OK is pressed.
+    /// The OK callback runs, then the dialog is dismissed without its cancel callback.
     /// </summary>
     public void OnOKButtonPressed() {
         if (onDialogOKButtonPressed != null) onDialogOKButtonPressed();
+        onDialogCancelButtonPressed = null;
         DismissOKCancelDialog();
         onDialogOKButtonPressed = null;
-        onDialogCancelButtonPressed = null;
     }
 
     public void ShowOKDialog(string message) {
@@ -85,16 +84,15 @@ public class GameMenuController : MenuController {
         okCancelDialog.DOAnchorPos(new Vector2(0, 0), 1);
         okCancelDialogBlocker.SetActive(true);
 
-        // Callbacks are added with +=, so showing the dialog again before it is dismissed makes
-        // every stacked callback fire together.
-        this.onDialogOKButtonPressed += onDialogOKButtonPressed;
-        this.onDialogCancelButtonPressed += onDialogCancelButtonPressed;
+        // A dialog shown again before it is dismissed takes the new callbacks in place of the old.
+        this.onDialogOKButtonPressed = onDialogOKButtonPressed;
+        this.onDialogCancelButtonPressed = onDialogCancelButtonPressed;
 
         isShowingDialog = true;
     }
 
     public void DismissOKCancelDialog() {
-        // The cancel callback runs on every dismissal, including the back button.
+        // The cancel callback runs on every dismissal but OK's, including the back button.
         if (onDialogCancelButtonPressed != null) onDialogCancelButtonPressed();
         okCancelDialog.DOAnchorPos(new Vector2(0, 900), 1);
         okCancelDialogBlocker.SetActive(false);

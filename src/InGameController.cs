@@ -591,6 +591,7 @@ public class InGameController : MonoBehaviour, IInputCallback
 
         inGameView.UpdateScore(0);
         inGameView.UpdateFeverBar(0);
+        _currentFeverPercentage = nextFeverPercentage = 0;
 
         skillRing.Dismiss();
 

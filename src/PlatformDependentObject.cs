@@ -7,8 +7,13 @@ public class PlatformDependentObject : MonoBehaviour
 
 	void Start ()
 	{
-		// Only isAndroid decides visibility; without it the object is deactivated at start.
+		// The flag of the platform built for decides visibility; without it the object is
+		// deactivated at start.
+#if UNITY_IOS
+		if(!isIOS)
+#else
 		if(!isAndroid)
+#endif
 			gameObject.SetActive(false);
 	}
 }

@@ -114,7 +114,8 @@ public class PlatformSocialController : MonoBehaviour
     }
 
     public static void OnLoadedLeaderboard(bool isSuccess) {
-        if (!isSuccess) {
+        // A player with no score on the board has no localUserScore, so no rank.
+        if (!isSuccess || topScoreLeaderboard.localUserScore == null) {
             return;
         }
         Debug.Log("OnLoadedLeaderboard");

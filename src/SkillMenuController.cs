@@ -246,15 +246,15 @@ public class SkillMenuController : MenuController
     void UpdatePreview()
     {
         int numSkillSelected = skillPreviews.FindAll(x => x.pendingSkillType != Skill.Type.None).Count;
-        // Example: two equipped skills give each 0.5 of the preview. With none equipped this
-        // divides by zero and the info index becomes -1.
+        // Example: two equipped skills give each 0.5 of the preview. With none equipped every
+        // slice closes, at the one-skill info's angles.
         float previewWidthPercentage = 1f / numSkillSelected;
         numSkillSelected--;
 
         int previewIndex = 0;
         foreach (SkillMenuPreview skillPreview in skillPreviews)
         {
-            SkillMenuPreviewInfo previewInfo = skillPreViewInfos[numSkillSelected];
+            SkillMenuPreviewInfo previewInfo = skillPreViewInfos[Mathf.Max(numSkillSelected, 0)];
             if (skillPreview.pendingSkillType == Skill.Type.None)
             {
                 skillPreview.SetPreview(0, previewInfo.revertAngles[previewIndex], previewInfo.anchorAngles[previewIndex]);

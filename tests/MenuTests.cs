@@ -161,6 +161,14 @@ public class MenuTests
             Assert.Equal(new[] { 1f, 0f, 0f }, skills.skillPreviews.Select(p => p.previewImage.fillAmount));
             play.Do("click Canvas/SkillMenu/EquipButton\nwait 1");
         }
+        // Unequipping the only equipped skill closes every slice.
+        using (var play = new Play("Main", Done + ", \"SelectedSkills\": \"Fever,None,None\", \"OwnesSkill_Fever\": \"true\""))
+        {
+            play.Do(ToSkills + "click Canvas/SkillMenu/Select1\nwait 0.2\nclick Canvas/SkillMenu/UnequipButton\nwait 1");
+            Assert.Equal("None,None,None", PlayerPrefs.GetString("SelectedSkills"));
+            Assert.All(Find<SkillMenuController>().skillPreviews, p => Assert.Equal(0f, p.previewImage.fillAmount));
+            Assert.Equal(0, EngineLoop.exceptionCount);
+        }
         using (var play = new Play("Main", null, prefs))
         {
             play.Do(ToPlay);
@@ -296,6 +304,8 @@ public class MenuTests
             Assert.DoesNotContain("Application.Quit", o);
             o = play.Do("key Escape\nwait 1.2\nclick Canvas/GameMenu/OKCancelDialog/OKButton\nwait 0.1");
             Assert.Contains("Application.Quit", o);
+            // OK does not also run the cancel callback, which ends the menu's backing.
+            Assert.True((bool)typeof(MainMenuController).GetField("isBacking", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find<MainMenuController>()));
             Assert.True(EngineLoop.quitRequested);
         }
     }

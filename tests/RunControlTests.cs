@@ -157,10 +157,14 @@ public class RunControlTests
         string saved = FeverEquipped;
         using (var play = new Play("Main", saved))
         {
+            // The bar drains slowly, so it is still high when the restart comes.
+            Game.nativeFeverTime = 60;
             play.Do(ToPlaying + "\nwait 6\nclick Canvas/InGame/SkillButton0\nwait 0.5");
             Assert.True(InGameController.isFever);
             play.Do("click Canvas/InGame/PauseButton\nwait 3.5\nclick Canvas/Pause/RestartButton\nwait 3");
             Assert.False(InGameController.isFever);
+            // The new run's fever bar starts empty.
+            Assert.Equal(0f, Game.inGameView.feverBar_fill.fillAmount);
             // The new run's blocks don't all match: a fever no longer counts down on its own.
             play.Do("wait 10");
             Assert.False(InGameController.isFever);
