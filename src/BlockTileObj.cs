@@ -24,13 +24,13 @@ public class BlockTileObj : TileObj
 		base.Reset(color);
 		isRotten = false;
 
-		// The coin is released only when one exists and none is wanted.
+		// The coin is released only when one exists and none is wanted; a coin already held is kept.
 		if(tileCoin && !hasCoin) 
 		{
 			ObjectPoolController.Destroy(tileCoin);
 			tileCoin = null;
 		}
-		else if(hasCoin)
+		else if(hasCoin && !tileCoin)
 		{
 			SetCoin();
 		}

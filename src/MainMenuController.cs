@@ -128,6 +128,7 @@ public class MainMenuController : MonoBehaviour
         // Leaving the main menu stops the skill pulse.
         if (lastState == GameState.MainMenu)
         {
+            CancelInvoke("StartScaleSkillButton");
             skillButton.SetScaleAnimation(false);
         }
     }

@@ -61,26 +61,25 @@ public class TestLevel_GameController:MonoBehaviour
 			float spaceY = 0;
 			float deltaSpace = Screen.height * 0.15f;
 			GUI.Button(new Rect(0, spaceY, Screen.width *0.5f, Screen.height*0.1f), "Num Column");
-			// int.Parse throws if the field is empty or holds a non-number, so clearing the field
-			// to type breaks this GUI pass.
-			numColumn = int.Parse(GUI.TextField(new Rect(Screen.width * 0.5f, spaceY, Screen.width *0.5f, Screen.height*0.1f), numColumn.ToString()));
+			// A field left empty or holding a non-number reads as 0.
+			int.TryParse(GUI.TextField(new Rect(Screen.width * 0.5f, spaceY, Screen.width *0.5f, Screen.height*0.1f), numColumn.ToString()), out numColumn);
 			spaceY += deltaSpace;
 
 			GUI.Button(new Rect(0, spaceY, Screen.width *0.5f, Screen.height*0.1f), "Drop Speed");
 			// Values go round through "0.0", so input is rounded to one decimal on every redraw.
-			dropSpeed = float.Parse(GUI.TextField(new Rect(Screen.width * 0.5f, spaceY, Screen.width *0.5f, Screen.height*0.1f), dropSpeed.ToString("0.0")));
+			float.TryParse(GUI.TextField(new Rect(Screen.width * 0.5f, spaceY, Screen.width *0.5f, Screen.height*0.1f), dropSpeed.ToString("0.0")), out dropSpeed);
 			spaceY += deltaSpace;
 
 			GUI.Button(new Rect(0, spaceY, Screen.width *0.5f, Screen.height*0.1f), "Primary Tile Initial Difficulty");
-			primaryInitialDifficulty = float.Parse(GUI.TextField(new Rect(Screen.width * 0.5f, spaceY, Screen.width *0.5f, Screen.height*0.1f), primaryInitialDifficulty.ToString("0.0")));
+			float.TryParse(GUI.TextField(new Rect(Screen.width * 0.5f, spaceY, Screen.width *0.5f, Screen.height*0.1f), primaryInitialDifficulty.ToString("0.0")), out primaryInitialDifficulty);
 			spaceY += deltaSpace;
 
 			GUI.Button(new Rect(0, spaceY, Screen.width *0.5f, Screen.height*0.1f), "Primary Tile Difficulty");
-			primaryDifficulty = float.Parse(GUI.TextField(new Rect(Screen.width * 0.5f, spaceY, Screen.width *0.5f, Screen.height*0.1f), primaryDifficulty.ToString("0.0")));
+			float.TryParse(GUI.TextField(new Rect(Screen.width * 0.5f, spaceY, Screen.width *0.5f, Screen.height*0.1f), primaryDifficulty.ToString("0.0")), out primaryDifficulty);
 			spaceY += deltaSpace;
 
 			GUI.Button(new Rect(0, spaceY, Screen.width *0.5f, Screen.height*0.1f), "Secondary Tile Difficulty");
-			secondaryTileDifficulty = float.Parse(GUI.TextField(new Rect(Screen.width * 0.5f, spaceY, Screen.width *0.5f, Screen.height*0.1f), secondaryTileDifficulty.ToString("0.0")));
+			float.TryParse(GUI.TextField(new Rect(Screen.width * 0.5f, spaceY, Screen.width *0.5f, Screen.height*0.1f), secondaryTileDifficulty.ToString("0.0")), out secondaryTileDifficulty);
 			spaceY += deltaSpace;
 
 			if (GUI.Button(new Rect(0.3f * Screen.width, spaceY, Screen.width * 0.4f, Screen.height * 0.2f), "Start\n" +"CS_D1"))
