@@ -125,10 +125,10 @@ public class MainMenuController : MonoBehaviour
             // to the method by name, so renaming StartScaleSkillButton breaks it silently.
             if (Helper.IsAffordSkill()) Invoke("StartScaleSkillButton", 1.0f);
         }
-        // Leaving the main menu stops the skill pulse.
+        // Leaving the main menu stops the skill pulse, and one still waiting to start.
         if (lastState == GameState.MainMenu)
         {
-            CancelInvoke("StartScaleSkillButton");
+            if (nextState != GameState.MainMenu) CancelInvoke("StartScaleSkillButton");
             skillButton.SetScaleAnimation(false);
         }
     }

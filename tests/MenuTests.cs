@@ -201,7 +201,9 @@ public class MenuTests
         using (var play = new Play("Main", Rich))
         {
             Transform container = Find<MainMenuController>().skillButton.container;
-            play.Do("wait 6.9");
+            // At 6.2 s the pulse the intro starts at 5.5 s is shrinking (at 6.9 s it was back at
+            // about 0.95, so the check passed or failed on float rounding).
+            play.Do("wait 6.2");
             Assert.True(container.localScale.x < 0.95f);
         }
         using (var play = new Play("Main", Done))
