@@ -55,7 +55,7 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     private Level currentLevel;
 
-    private List<TileColumnObj> currentInputIiles;
+    private List<TileColumnObj> currentInputTiles;
 
     private int score = 0;
 
@@ -160,7 +160,7 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     void OnDestroy()
     {
-        RemoveLister();
+        RemoveListener();
     }
 
     // Update is called once per frame
@@ -627,7 +627,7 @@ public class InGameController : MonoBehaviour, IInputCallback
 
         StartCoroutine(DelayStartPuzzleGenerateRoutine(isContinue, isNeedLevelUI));
 
-        currentInputIiles = new List<TileColumnObj>();
+        currentInputTiles = new List<TileColumnObj>();
 
         // Columns beyond numColumn are hidden; the kept ones are sorted by name so their on-screen
         // order does not depend on list order.
@@ -635,7 +635,7 @@ public class InGameController : MonoBehaviour, IInputCallback
         {
             if (i < currentLevel.numColumn)
             {
-                currentInputIiles.Add(allInputIiles[i]);
+                currentInputTiles.Add(allInputIiles[i]);
             }
             else
             {
@@ -644,24 +644,24 @@ public class InGameController : MonoBehaviour, IInputCallback
         }
 
         // Sorted by GameObject name, so column naming sets left-to-right order.
-        currentInputIiles.Sort(delegate (TileColumnObj obj1, TileColumnObj obj2) { return obj1.name.CompareTo(obj2.name); });
+        currentInputTiles.Sort(delegate (TileColumnObj obj1, TileColumnObj obj2) { return obj1.name.CompareTo(obj2.name); });
 
         Vector3 startPos = new Vector3(Helper.GetColumnStartPos(currentLevel.numColumn), 0);
 
-        for (var i = 0; i < currentInputIiles.Count; i++)
+        for (var i = 0; i < currentInputTiles.Count; i++)
         {
-            if (!currentInputIiles[i].isActive)
+            if (!currentInputTiles[i].isActive)
             {
                 // Newly shown columns start with tiles matching lives already lost and snap into
                 // place; columns already shown slide to their new slot.
-                currentInputIiles[i].SetActive(true, maxLife - life);
+                currentInputTiles[i].SetActive(true, maxLife - life);
 
                 // Columns are spaced 85 units apart from the start position for the column count.
-                currentInputIiles[i].transform.localPosition = startPos + new Vector3(i * 85, 0);
+                currentInputTiles[i].transform.localPosition = startPos + new Vector3(i * 85, 0);
             }
             else
             {
-                currentInputIiles[i].transform.DOLocalMoveX(startPos.x + i * 85, 0.5F);
+                currentInputTiles[i].transform.DOLocalMoveX(startPos.x + i * 85, 0.5F);
             }
         }
     }
@@ -670,9 +670,9 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     public void SetTileTutorialColor()
     {
-        for (var i = 0; i < currentInputIiles.Count; i++)
+        for (var i = 0; i < currentInputTiles.Count; i++)
         {
-            foreach (PaletteTileObj tile in currentInputIiles[i].tileList)
+            foreach (PaletteTileObj tile in currentInputTiles[i].tileList)
             {
                 tile.SetColor(TileInfo.GetRandomColor());
             }
@@ -707,7 +707,7 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     
 
-    private void RemoveLister()
+    private void RemoveListener()
     {
         GameController.onGameStateChanged -= OnGameStateChanged;
 
@@ -718,9 +718,9 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     private void ClearInputTiles()
     {
-        for (var i = 0; i < currentInputIiles.Count; i++)
+        for (var i = 0; i < currentInputTiles.Count; i++)
         {
-            foreach(PaletteTileObj tile in currentInputIiles[i].tileList)
+            foreach(PaletteTileObj tile in currentInputTiles[i].tileList)
             {
                 tile.SetColor(TileInfo.Color.None);
             }
@@ -806,7 +806,7 @@ public class InGameController : MonoBehaviour, IInputCallback
 
         Dictionary< TileInfo.Color, int> colorDic;
 
-        puzzleGenerator.MatchTiles(currentInputIiles, out destroyCount, out wrongCount, out noMatchCount, out colorDic);
+        puzzleGenerator.MatchTiles(currentInputTiles, out destroyCount, out wrongCount, out noMatchCount, out colorDic);
 
         if (!tutorialController.isTutorial)
         {
@@ -837,7 +837,7 @@ public class InGameController : MonoBehaviour, IInputCallback
         {
             // A full bar needs 15 destroyed blocks per active column; with 4 columns one block
             // adds 1/60 of the bar.
-            nextFeverPercentage += ((float)destroyCount / (currentInputIiles.Count * 15));
+            nextFeverPercentage += ((float)destroyCount / (currentInputTiles.Count * 15));
             feverBarState = FeverBarState.Rise;
         }
 
@@ -852,13 +852,13 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     private void UpdatePalette()
     {
-        if(currentInputIiles == null) { Debug.LogError("currentInputIiles == null"); return; }
+        if(currentInputTiles == null) { Debug.LogError("currentInputTiles == null"); return; }
 
         // The lowest offset tiles of each column are hidden, one per lost life; the rest are shown
         // again, so Heal regrows one row.
         int offset = maxLife - life;
 
-        foreach (TileColumnObj obj in currentInputIiles)
+        foreach (TileColumnObj obj in currentInputTiles)
         {
             for (int i = 0; i < obj.tileList.Count; i++)
             {
@@ -1026,9 +1026,9 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     private void CleanGameScene()
     {
-        foreach(TileColumnObj colum in currentInputIiles)
+        foreach(TileColumnObj column in currentInputTiles)
         {
-            colum.SetActive(false, 0);
+            column.SetActive(false, 0);
         }
 
         puzzleGenerator.StopGenerate();

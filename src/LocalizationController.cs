@@ -49,8 +49,6 @@ public class LocalizationController : MonoBehaviour {
         }
     }
 
-    private static Dictionary<string, string> localizaedTextDict;
-
     /// <summary>
     /// A missing key logs a warning and returns an empty string instead of throwing.
     /// </summary>

@@ -57,7 +57,7 @@ public class MainMenuController : MonoBehaviour
 
     void OnDestroy()
     {
-        RemoveLister();
+        RemoveListener();
     }
 
     void Update()
@@ -261,7 +261,7 @@ public class MainMenuController : MonoBehaviour
         LocalizationController.onLocalizationUpdated += OnLocalizationUpdated;
     }
 
-    void RemoveLister()
+    void RemoveListener()
     {
         GameController.onGameStateChanged -= OnGameStateChanged;
         LocalizationController.onLocalizationUpdated -= OnLocalizationUpdated;

@@ -18,7 +18,7 @@ public class MenuController : MonoBehaviour
 
     protected void OnDestroy()
     {
-        RemoveLister();
+        RemoveListener();
     }
 
     protected void Update()
@@ -34,7 +34,7 @@ public class MenuController : MonoBehaviour
         GameController.onGameStateChanged += OnGameStateChanged;
     }
 
-    void RemoveLister()
+    void RemoveListener()
     {
         GameController.onGameStateChanged -= OnGameStateChanged;
     }

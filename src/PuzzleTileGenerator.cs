@@ -336,7 +336,7 @@ public class PuzzleTileGenerator : MonoBehaviour
     /// canMatch stays false for that column, so later tiles only match in fever mode or as rainbow.
     /// Every palette tile used is reset to None.
     /// </summary>
-    public void MatchTiles(List<TileColumnObj> inputIiles, out int numTile, out int numRottenTile, out int numFail, out Dictionary<TileInfo.Color, int> destroyedColorTileDict) {
+    public void MatchTiles(List<TileColumnObj> inputTiles, out int numTile, out int numRottenTile, out int numFail, out Dictionary<TileInfo.Color, int> destroyedColorTileDict) {
         int i;
         bool canMatch;
         numFail = numRottenTile = numTile = 0;
@@ -353,7 +353,7 @@ public class PuzzleTileGenerator : MonoBehaviour
             }
 
             canMatch = true;
-            foreach (var tile in inputIiles[i].tileList) {
+            foreach (var tile in inputTiles[i].tileList) {
                 if (tile.color == TileInfo.Color.None || !tile.gameObject.activeSelf) {
                     tile.SetColor(TileInfo.Color.None);
                 }

@@ -22,8 +22,8 @@ public class Skill{
 
 	private static Dictionary<Type, Skill> skillDict = new Dictionary<Type, Skill>();
 	private static Dictionary<string, Sprite> skillSegmentSpriteDict = new Dictionary<string, Sprite>();
-	private static Dictionary<string, Sprite> skillIconSriteDict = new Dictionary<string, Sprite>();
-	private static Dictionary<string, Sprite> skillButtonIconSriteDict = new Dictionary<string, Sprite>();
+	private static Dictionary<string, Sprite> skillIconSpriteDict = new Dictionary<string, Sprite>();
+	private static Dictionary<string, Sprite> skillButtonIconSpriteDict = new Dictionary<string, Sprite>();
 
 	public Skill(){
 	}
@@ -88,18 +88,18 @@ public class Skill{
 
 	private static Sprite GetIconSprite(Skill.Type skillType){
 		string spriteName = "Skill_Icon_" + skillType;
-		if(!skillIconSriteDict.ContainsKey(spriteName)){
-			skillIconSriteDict.Add(spriteName, Resources.Load<Sprite>("SkillRing/" + spriteName));
+		if(!skillIconSpriteDict.ContainsKey(spriteName)){
+			skillIconSpriteDict.Add(spriteName, Resources.Load<Sprite>("SkillRing/" + spriteName));
 		}
-		return skillIconSriteDict[spriteName];
+		return skillIconSpriteDict[spriteName];
 	}
 
 	public static Sprite GetButtonIconSprite(Skill.Type skillType){
 		string spriteName = "Skill_ButtonIcon_" + skillType;
-		if(!skillButtonIconSriteDict.ContainsKey(spriteName)){
-			skillButtonIconSriteDict.Add(spriteName, Resources.Load<Sprite>("SkillRing/" + spriteName));
+		if(!skillButtonIconSpriteDict.ContainsKey(spriteName)){
+			skillButtonIconSpriteDict.Add(spriteName, Resources.Load<Sprite>("SkillRing/" + spriteName));
 		}
-		return skillButtonIconSriteDict[spriteName];
+		return skillButtonIconSpriteDict[spriteName];
 	}
 }
 

@@ -53,7 +53,7 @@ public partial class TutorialController:MonoBehaviour
 
 	void OnDestroy()
 	{
-		RemoveLister ();
+		RemoveListener ();
 	}
 
 	void Update()
@@ -245,7 +245,7 @@ public partial class TutorialController:MonoBehaviour
 		GameController.onGameStateChanged += OnGameStateChanged;
 	}
 
-	private void RemoveLister()
+	private void RemoveListener()
 	{
 		GameController.onGameStateChanged -= OnGameStateChanged;
 	}

@@ -38,17 +38,17 @@ public class UILocalizedLabel : MonoBehaviour
 
     void OnLocalizationUpdated()
     {
-        string translatation = LocalizationController.Translate(key);
+        string translation = LocalizationController.Translate(key);
         // uiLabel takes priority so the text gets the fit-to-width shrink. The plain Text is used
         // only when no uiLabel is set.
         if (uiLabel)
         {
-            uiLabel.text = translatation;
+            uiLabel.text = translation;
         }
 
         else if (label)
         {
-            label.text = translatation;
+            label.text = translation;
         }
 
     }
