@@ -112,18 +112,18 @@ public class AchievementController : MonoBehaviour
                 }
             case AchievementInfo.Type.GetAllSkill:
                 {
-                    bool isTrue = true;
+                    bool ownsAllSkills = true;
                     // Skill types 2 through 5 are checked, inclusive, so all four must be owned;
                     // values 0 and 1 are not required.
                     for (int i = 2; i <= 5; i++)
                     {
                         if(GameData.isOwnedSkill((Skill.Type)i) == false)
                         {
-                            isTrue = false;
+                            ownsAllSkills = false;
                             break;
                         }
                     }
-                    return isTrue;
+                    return ownsAllSkills;
                 }
         }
         // Any type without a case here never unlocks.

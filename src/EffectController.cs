@@ -97,7 +97,7 @@ public class EffectController : MonoBehaviour {
             
             // A pool takes a base only if it is empty or its last base lies more than two slots to
             // the left; if no pool qualifies the list is empty and the index below throws.
-            availablePools = feverEffectPools.FindAll(x1 => x1.flyBases.Count == 0 || x - x1.flyBases[x1.flyBases.Count-1].id > 2);
+            availablePools = feverEffectPools.FindAll(pool => pool.flyBases.Count == 0 || x - pool.flyBases[pool.flyBases.Count-1].id > 2);
             availablePools[Random.Range(0, availablePools.Count)].flyBases.Add(flyBase);
         }
     }

@@ -128,17 +128,17 @@ public class Helper : MonoBehaviour {
 		
 		// List order matters, because Level.GetByID indexes by position, not by the ID field.
 		foreach (JSONObject levelJson in list) {
-			Level Level = new Level();
+			Level level = new Level();
 			// Keys missing from an entry leave the defaults set by Level() in place.
-			levelJson.GetField (ref Level.id, "ID");
-			levelJson.GetField (ref Level.numRow, "NumRow");
-			levelJson.GetField (ref Level.numColumn, "NumColumn");
-			levelJson.GetField (ref Level.tileDropSpeed, "DropSpeed");
-			levelJson.GetField (ref Level.scoreToComplete, "ScoreToComplete");
-			levelJson.GetField (ref Level.primaryTileInitialDifficulty, "PrimaryTileInitialDifficulty");
-			levelJson.GetField (ref Level.primaryTileDifficulty, "PrimaryTileDifficulty");
-			levelJson.GetField (ref Level.secondaryTileDifficulty, "SecondaryTileDifficulty");
-			levels.Add(Level);
+			levelJson.GetField (ref level.id, "ID");
+			levelJson.GetField (ref level.numRow, "NumRow");
+			levelJson.GetField (ref level.numColumn, "NumColumn");
+			levelJson.GetField (ref level.tileDropSpeed, "DropSpeed");
+			levelJson.GetField (ref level.scoreToComplete, "ScoreToComplete");
+			levelJson.GetField (ref level.primaryTileInitialDifficulty, "PrimaryTileInitialDifficulty");
+			levelJson.GetField (ref level.primaryTileDifficulty, "PrimaryTileDifficulty");
+			levelJson.GetField (ref level.secondaryTileDifficulty, "SecondaryTileDifficulty");
+			levels.Add(level);
 		}
 		
 		return levels;
@@ -229,10 +229,10 @@ public class Helper : MonoBehaviour {
 	/// Jsons to tutorials.
 	/// </summary>
 	/// <returns>The tutorials.</returns>
-	/// <param name="levelsJson">Tutorials json.</param>
-	public static List<TutorialInfo> Json2Tutorials(JSONObject levelsJson) {
+	/// <param name="tutorialsJson">Tutorials json.</param>
+	public static List<TutorialInfo> Json2Tutorials(JSONObject tutorialsJson) {
 		List<TutorialInfo> tutorials = new List<TutorialInfo> ();
-		JSONObject json = levelsJson.GetField ("Tutorials");
+		JSONObject json = tutorialsJson.GetField ("Tutorials");
 		List<JSONObject> list = json.list;
 		
 		foreach (JSONObject tutorialJson in list) {

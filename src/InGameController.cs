@@ -321,7 +321,7 @@ public class InGameController : MonoBehaviour, IInputCallback
         }
         else if (nextState == GameState.End)
         {
-            bool isShowMoreGame = false;
+            bool isShowRateUs = false;
             // The top score is updated before lastScore so both read the same round score.
             if (score > GameData.topScore)
             {
@@ -341,19 +341,19 @@ public class InGameController : MonoBehaviour, IInputCallback
             // dialog instead of an interstitial.
             if (GameData.completedGame == 2)
             {
-                isShowMoreGame = true;
+                isShowRateUs = true;
             }else if (canMixColor && !GameData.didShowMixRateUs)
             {
                 GameData.didShowMixRateUs = true;
-                isShowMoreGame = true;
+                isShowRateUs = true;
             }
 
-            Dictionary < string, object > articleParams = new Dictionary<string, object>();
-            articleParams.Add("Level", currentLevel.id);
-            articleParams.Add("Score", score);
-            articleParams.Add("RoundCoin", roundCoin);
-            articleParams.Add("TotalCoin", GameData.currentCoin);
-            AnalyticController.ReportEvent("GAME_END", articleParams);
+            Dictionary < string, object > eventData = new Dictionary<string, object>();
+            eventData.Add("Level", currentLevel.id);
+            eventData.Add("Score", score);
+            eventData.Add("RoundCoin", roundCoin);
+            eventData.Add("TotalCoin", GameData.currentCoin);
+            AnalyticController.ReportEvent("GAME_END", eventData);
 
             //Set End Game UI
             gameend_restartButton.color = TileInfo.GetNextPrimaryColor(currentColor);
@@ -393,7 +393,7 @@ public class InGameController : MonoBehaviour, IInputCallback
             AchievementController.instance.UpdateAchievementStatus();
 
             //Show Inter
-            if (!isShowMoreGame)
+            if (!isShowRateUs)
             {
                 Invoke("ShowInterstitial", 1);
             }
@@ -474,9 +474,9 @@ public class InGameController : MonoBehaviour, IInputCallback
         }
         else
         {
-            Dictionary<string, object> articleParams = new Dictionary<string, object>();
-            articleParams.Add("Level", currentLevel.id);
-            AnalyticController.ReportEvent("GAME_RESTART", articleParams);
+            Dictionary<string, object> eventData = new Dictionary<string, object>();
+            eventData.Add("Level", currentLevel.id);
+            AnalyticController.ReportEvent("GAME_RESTART", eventData);
 
             //Pause UI
             restartButton.ToHigherLayer();
@@ -501,9 +501,9 @@ public class InGameController : MonoBehaviour, IInputCallback
         }
         else
         {
-            Dictionary<string, object> articleParams = new Dictionary<string, object>();
-            articleParams.Add("Level", currentLevel.id);
-            AnalyticController.ReportEvent("GAME_QUIT", articleParams);
+            Dictionary<string, object> eventData = new Dictionary<string, object>();
+            eventData.Add("Level", currentLevel.id);
+            AnalyticController.ReportEvent("GAME_QUIT", eventData);
 
             //Pause UI
             quitButton.ToHigherLayer();
@@ -549,10 +549,10 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     public void OnGameEndADButtonPressed()
     {
-        Dictionary<string, object> articleParams = new Dictionary<string, object>();
+        Dictionary<string, object> eventData = new Dictionary<string, object>();
         
-        articleParams.Add("RoundCoin", roundCoin);
-        AnalyticController.ReportEvent( isGameEndX2 ? "VIDEO_DOUBLE" : "VIDEO_TRIPLE", articleParams);
+        eventData.Add("RoundCoin", roundCoin);
+        AnalyticController.ReportEvent( isGameEndX2 ? "VIDEO_DOUBLE" : "VIDEO_TRIPLE", eventData);
         // Subscribed per press and removed in the callback so a reward is paid once per video.
         ADController.onVideoADCompleted += OnVideoADCompleted;
         ADController.ShowVideo();
@@ -617,9 +617,9 @@ public class InGameController : MonoBehaviour, IInputCallback
 
         if(currentLevel == null) { return; }
 
-        Dictionary<string, object> articleParams = new Dictionary<string, object>();
-        articleParams.Add("Level", level.id);
-        AnalyticController.ReportEvent("LEVEL", articleParams);
+        Dictionary<string, object> eventData = new Dictionary<string, object>();
+        eventData.Add("Level", level.id);
+        AnalyticController.ReportEvent("LEVEL", eventData);
 
         // The level ends once this many blocks are destroyed, for example 10 per column times 3
         // columns gives 30.
@@ -802,15 +802,15 @@ public class InGameController : MonoBehaviour, IInputCallback
 
     private void MatchTile()
     {
-        int destroyCount , wrongCount , noMatchCount;
+        int destroyCount , rottenCount , noMatchCount;
 
         Dictionary< TileInfo.Color, int> colorDic;
 
-        puzzleGenerator.MatchTiles(currentInputTiles, out destroyCount, out wrongCount, out noMatchCount, out colorDic);
+        puzzleGenerator.MatchTiles(currentInputTiles, out destroyCount, out rottenCount, out noMatchCount, out colorDic);
 
         if (!tutorialController.isTutorial)
         {
-            if (wrongCount == 0 && noMatchCount == 0 )
+            if (rottenCount == 0 && noMatchCount == 0 )
             {
                 // A clean shot splits destroyCount evenly over the colours hit and rounds each
                 // share up, so 5 blocks over 2 colours score 3 + 3 = 6 if each colour counted 1
@@ -841,7 +841,7 @@ public class InGameController : MonoBehaviour, IInputCallback
             feverBarState = FeverBarState.Rise;
         }
 
-        if (destroyCount > 0 || wrongCount > 0 || noMatchCount > 0)
+        if (destroyCount > 0 || rottenCount > 0 || noMatchCount > 0)
         {
             AudioController.PlaySFX(AudioController.SFXType.Fire);
         }
@@ -858,24 +858,24 @@ public class InGameController : MonoBehaviour, IInputCallback
         // again, so Heal regrows one row.
         int offset = maxLife - life;
 
-        foreach (TileColumnObj obj in currentInputTiles)
+        foreach (TileColumnObj column in currentInputTiles)
         {
-            for (int i = 0; i < obj.tileList.Count; i++)
+            for (int i = 0; i < column.tileList.Count; i++)
             {
                 if (i < offset)
                 {
-                    if (obj.tileList[i].gameObject.activeSelf)
+                    if (column.tileList[i].gameObject.activeSelf)
                     {
                         // The loop index is copied so the tween callback hides the tile it was
                         // started on.
                         int index = i;
                         Debug.Log("before: " + index);
 
-                        PaletteTileObj paletteTileObj = obj.tileList[index];
+                        PaletteTileObj paletteTileObj = column.tileList[index];
 
                         // The tile stays active until the shrink ends, so a second call during the
                         // tween can start another shrink on it.
-                        obj.tileList[i].transform.DOScale(Vector3.zero, 0.5F).OnComplete(delegate {
+                        column.tileList[i].transform.DOScale(Vector3.zero, 0.5F).OnComplete(delegate {
                             Debug.Log("after: " + index);
                             paletteTileObj.gameObject.SetActive(false);
                             paletteTileObj.transform.localScale = Vector3.one;
@@ -886,12 +886,12 @@ public class InGameController : MonoBehaviour, IInputCallback
                 }
                 else
                 {
-                    if (!obj.tileList[i].gameObject.activeSelf)
+                    if (!column.tileList[i].gameObject.activeSelf)
                     {
                         // Regrown tiles start at zero scale so they grow in rather than pop.
-                        obj.tileList[i].transform.localScale = Vector3.zero;
-                        obj.tileList[i].gameObject.SetActive(true);
-                        obj.tileList[i].transform.DOScale(Vector3.one, 0.5F);
+                        column.tileList[i].transform.localScale = Vector3.zero;
+                        column.tileList[i].gameObject.SetActive(true);
+                        column.tileList[i].transform.DOScale(Vector3.one, 0.5F);
                     }
                 }
             }
@@ -913,9 +913,9 @@ public class InGameController : MonoBehaviour, IInputCallback
         {
             case Skill.Type.Cancel:
                 {
-                    Dictionary<string, object> articleParams = new Dictionary<string, object>();
-                    articleParams.Add("Level", currentLevel.id);
-                    AnalyticController.ReportEvent("USE_CANCEL", articleParams);
+                    Dictionary<string, object> eventData = new Dictionary<string, object>();
+                    eventData.Add("Level", currentLevel.id);
+                    AnalyticController.ReportEvent("USE_CANCEL", eventData);
 
                     ClearInputTiles();
                     break;
@@ -923,9 +923,9 @@ public class InGameController : MonoBehaviour, IInputCallback
 
             case Skill.Type.Freeze:
                 {
-                    Dictionary<string, object> articleParams = new Dictionary<string, object>();
-                    articleParams.Add("Level", currentLevel.id);
-                    AnalyticController.ReportEvent("USE_FREEZE", articleParams);
+                    Dictionary<string, object> eventData = new Dictionary<string, object>();
+                    eventData.Add("Level", currentLevel.id);
+                    AnalyticController.ReportEvent("USE_FREEZE", eventData);
 
                     StartCoroutine(FreezeRoutine(skill.skillInfo.duration));
                     break;
@@ -933,9 +933,9 @@ public class InGameController : MonoBehaviour, IInputCallback
 
             case Skill.Type.Fever:
                 {
-                    Dictionary<string, object> articleParams = new Dictionary<string, object>();
-                    articleParams.Add("Level", currentLevel.id);
-                    AnalyticController.ReportEvent("USE_FEVER", articleParams);
+                    Dictionary<string, object> eventData = new Dictionary<string, object>();
+                    eventData.Add("Level", currentLevel.id);
+                    AnalyticController.ReportEvent("USE_FEVER", eventData);
 
                     // The Fever skill fills the bar and starts fever for the skill duration, not
                     // nativeFeverTime.
@@ -946,9 +946,9 @@ public class InGameController : MonoBehaviour, IInputCallback
                 }
             case Skill.Type.FastRelease:
                 {
-                    Dictionary<string, object> articleParams = new Dictionary<string, object>();
-                    articleParams.Add("Level", currentLevel.id);
-                    AnalyticController.ReportEvent("USE_RAPID", articleParams);
+                    Dictionary<string, object> eventData = new Dictionary<string, object>();
+                    eventData.Add("Level", currentLevel.id);
+                    AnalyticController.ReportEvent("USE_RAPID", eventData);
 
                     StartCoroutine(FastReleaseRoutine(skill.skillInfo.duration));
                     break;
@@ -956,9 +956,9 @@ public class InGameController : MonoBehaviour, IInputCallback
 
             case Skill.Type.Heal:
                 {
-                    Dictionary<string, object> articleParams = new Dictionary<string, object>();
-                    articleParams.Add("Level", currentLevel.id);
-                    AnalyticController.ReportEvent("USE_HEAL", articleParams);
+                    Dictionary<string, object> eventData = new Dictionary<string, object>();
+                    eventData.Add("Level", currentLevel.id);
+                    AnalyticController.ReportEvent("USE_HEAL", eventData);
 
                     // Heal never raises life above maxLife.
                     life = Mathf.Min(life + 1, maxLife);
@@ -1318,9 +1318,9 @@ public class InGameController : MonoBehaviour, IInputCallback
             AnalyticController.ReportEvent(isGameEndX2 ? "VIDEO_DOUBLE_SUCCESS" : "VIDEO_TRIPLE_SUCCESS");
             // The x2 button pays one extra roundCoin and the x3 button two extra, so 10 coins
             // become 20 or 30.
-            int multiplier = isGameEndX2 ? roundCoin : roundCoin * 2;
-            GameData.currentCoin += multiplier;
-            roundCoin += multiplier;
+            int bonusCoin = isGameEndX2 ? roundCoin : roundCoin * 2;
+            GameData.currentCoin += bonusCoin;
+            roundCoin += bonusCoin;
             inGameView.SetGameEndCoin(roundCoin);
             inGameView.UpdateGameEndAdButton(true);
             gameend_adButton.GetComponent<UGUIActionButton>().SetScaleAnimation(false);

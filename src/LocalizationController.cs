@@ -69,9 +69,9 @@ public class LocalizationController : MonoBehaviour {
         localizedTextDict = new Dictionary<string, string>();
 
         TextAsset textAsset = Resources.Load<TextAsset>("Localization/" + currentLanguage.ToString());
-        JSONObject j = new JSONObject(textAsset.text);
-        var values = j.list;
-        var keys = j.keys;
+        JSONObject json = new JSONObject(textAsset.text);
+        var values = json.list;
+        var keys = json.keys;
 
         for(int i = 0; i < keys.Count; i++) {
             // Assumes keys and values line up by index; a repeated key makes Add throw.

@@ -137,17 +137,17 @@ public class PuzzleTileGenerator : MonoBehaviour
     /// Pause, freeze or no rows left stop the countdown but keep the loop alive.
     /// </summary>
     IEnumerator GenerateRowRoutine() {
-        float tileHeight = 85f;
+        float distanceToNextRow = 85f;
         while (true) {
             yield return new WaitForEndOfFrame();
             if (InGameController.isPause || InGameController.isFreeze || numTileSpawn <= 0) {
                 continue;
             }
-            tileHeight -= tileDropSpeed * Time.deltaTime;
-            if (tileHeight < 0) {
+            distanceToNextRow -= tileDropSpeed * Time.deltaTime;
+            if (distanceToNextRow < 0) {
                 GenerateRow(TileInfo.Color.None);
                 numTileSpawn--;
-                tileHeight = 85f;
+                distanceToNextRow = 85f;
             }
         }
     }
@@ -159,10 +159,10 @@ public class PuzzleTileGenerator : MonoBehaviour
     void GenerateRow(TileInfo.Color customColor = TileInfo.Color.None) {
         List<TileInfo> adjacentTiles = new List<TileInfo>();
         Transform tileRowObj = ObjectPoolController.GetTileRow();
-        TileRowObj rowTileObj = tileRowObj.GetComponent<TileRowObj>();
-        rowTileObj.speed = tileDropSpeed;
+        TileRowObj tileRow = tileRowObj.GetComponent<TileRowObj>();
+        tileRow.speed = tileDropSpeed;
         if (customColor != TileInfo.Color.None) {
-            rowTileObj.SetTargetPosition(85f);
+            tileRow.SetTargetPosition(85f);
         }
         for (int i = 0; i < numTileColumn; i++) {
             tiles[i].Add(new Tile(tileRowCount));
@@ -266,19 +266,19 @@ public class PuzzleTileGenerator : MonoBehaviour
         }
 
         int rowID = tiles[x][y].rowID;
-        TileInfo t;
+        TileInfo neighbourInfo;
         if (x > 0) {
-            var tilet = tiles[x - 1].Find(p => p.rowID == rowID);
-            t = tilet.tileInfo;
-            if (t != null) {
-                tileInfos.Add(tiles[x - 1].Find(p => p.rowID == rowID).tileInfo);
+            var neighbour = tiles[x - 1].Find(p => p.rowID == rowID);
+            neighbourInfo = neighbour.tileInfo;
+            if (neighbourInfo != null) {
+                tileInfos.Add(neighbourInfo);
             }
         }
         if (x < numTileColumn - 1) {
-            var tilet = tiles[x + 1].Find(p => p.rowID == rowID);
-            t = tilet.tileInfo;
-            if (t != null) {
-                tileInfos.Add(tiles[x + 1].Find(p => p.rowID == rowID).tileInfo);
+            var neighbour = tiles[x + 1].Find(p => p.rowID == rowID);
+            neighbourInfo = neighbour.tileInfo;
+            if (neighbourInfo != null) {
+                tileInfos.Add(neighbourInfo);
             }
 
         }
@@ -326,8 +326,8 @@ public class PuzzleTileGenerator : MonoBehaviour
 
     void BreakTile(int column, TileInfo.Color color, Vector3 globalSpawnPos, GameObject tileToBreak) {
         Transform tileRowObj = GetTileRowObj(tiles[column][0].rowID);
-        Transform tileEffect = CreateTileObj(color, tileRowObj, tileRowObj.InverseTransformPoint(globalSpawnPos));
-        float flyTime = tileEffect.GetComponent<BlockTileObj>().FlyTo(tileFlyTime, rowTileStartPos + new Vector3(column * 85f, 0), tileToBreak);
+        Transform flyingTile = CreateTileObj(color, tileRowObj, tileRowObj.InverseTransformPoint(globalSpawnPos));
+        float flyTime = flyingTile.GetComponent<BlockTileObj>().FlyTo(tileFlyTime, rowTileStartPos + new Vector3(column * 85f, 0), tileToBreak);
         StartCoroutine(CheckDeleteRowRoutine(tiles[column][0].rowID, flyTime + 0.5f));
     }
 

@@ -14,12 +14,12 @@ public class ShareOpenGraphBridge : MonoBehaviour
 		
 		// AndroidJavaClass works only in the Android player, and the plugin class must be packaged
 		// with the build.
-		AndroidJavaClass jc = new AndroidJavaClass("com.fenremex.android.plugin.FBOpenGraph");
-		AndroidJavaClass jc2 = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+		AndroidJavaClass openGraphClass = new AndroidJavaClass("com.fenremex.android.plugin.FBOpenGraph");
+		AndroidJavaClass unityPlayerClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 		
 		// The plugin's static Share must accept the current activity, followed by the message and
 		// the store URL.
-		jc.CallStatic("Share",jc2.GetStatic<AndroidJavaObject>("currentActivity"), message, storeURL);
+		openGraphClass.CallStatic("Share",unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity"), message, storeURL);
 
 	}
 }

@@ -272,11 +272,11 @@ public class SkillMenuController : MenuController
 
     void InitPreview()
     {
-        List<Skill.Type> skillSelected = GameData.selectedSkills;
+        List<Skill.Type> selectedSkills = GameData.selectedSkills;
         // Assumes exactly three slots in both selectedSkills and skillPreviews.
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Helper.NUM_SKILL; i++)
         {
-            skillPreviews[i].pendingSkillType = skillSelected[i];
+            skillPreviews[i].pendingSkillType = selectedSkills[i];
         }
     }
 

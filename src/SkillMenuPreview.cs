@@ -81,19 +81,19 @@ public class SkillMenuPreview : MonoBehaviour
         yield return null;
 
         float step = 2.0f;
-        for (float i = 0.0f; i < 1.0f; )
+        for (float t = 0.0f; t < 1.0f; )
         {
-            // i can pass 1 on the last frame. Lerp and LerpAngle clamp t, so the final frame lands
+            // t can pass 1 on the last frame. Lerp and LerpAngle clamp t, so the final frame lands
             // on the targets rather than beyond them.
-            i += step * Time.deltaTime;
+            t += step * Time.deltaTime;
             // LerpAngle takes the shortest way round, so going from 350 to 10 turns 20 degrees,
             // not 340.
-            transform.localEulerAngles = new Vector3(0.0f, 0.0f, Mathf.LerpAngle(startAngleZ, targetAngleZ, i));
+            transform.localEulerAngles = new Vector3(0.0f, 0.0f, Mathf.LerpAngle(startAngleZ, targetAngleZ, t));
             if (isNeedAnchor)
             {
-                anchor.localEulerAngles = new Vector3(0.0f, 0.0f, Mathf.LerpAngle(startAnchorAngleZ, targetAnchorAngleZ, i));
+                anchor.localEulerAngles = new Vector3(0.0f, 0.0f, Mathf.LerpAngle(startAnchorAngleZ, targetAnchorAngleZ, t));
             }
-            previewImage.fillAmount = Mathf.Lerp(startFillAmount, targetFillAmount, i);
+            previewImage.fillAmount = Mathf.Lerp(startFillAmount, targetFillAmount, t);
 
             yield return null;
         }

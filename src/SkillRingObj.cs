@@ -28,19 +28,19 @@ public class SkillRingObj : MonoBehaviour
 
 	public void Init()
 	{
-		List<Skill.Type> SelectedSkill = GameData.selectedSkills;
-		int segmentCount = SelectedSkill.FindAll(x => x != Skill.Type.None).Count;
+		List<Skill.Type> selectedSkills = GameData.selectedSkills;
+		int segmentCount = selectedSkills.FindAll(x => x != Skill.Type.None).Count;
 
 		// ring
-		float AngleY_step = segmentCount > 0 ? 360/segmentCount : 0;
-		float AngleY = 0;
+		float angleStep = segmentCount > 0 ? 360/segmentCount : 0;
+		float angleZ = 0;
 
 		// change item 2, 3
 		if(segmentCount == 3)
 		{
-			Skill.Type temp = SelectedSkill[1];
-			SelectedSkill[1] = SelectedSkill[2];
-			SelectedSkill[2] = temp;
+			Skill.Type temp = selectedSkills[1];
+			selectedSkills[1] = selectedSkills[2];
+			selectedSkills[2] = temp;
 		}
 
 		// Old segments are destroyed before the list is cleared, so none are left behind.
@@ -55,21 +55,21 @@ public class SkillRingObj : MonoBehaviour
 		skillList.Clear();
 
 		int buttonIndex = 0;
-		for (int i=0; i<SelectedSkill.Count; i++) 
+		for (int i=0; i<selectedSkills.Count; i++) 
 		{
-			if(SelectedSkill[i] == Skill.Type.None)
+			if(selectedSkills[i] == Skill.Type.None)
 				continue;
 			
 			SkillRingSegmentObj skillRingSegment = Instantiate(skillRingSegmentPrefab);
 
-			skillRingSegment.ResetTransform(transform, AngleY);
+			skillRingSegment.ResetTransform(transform, angleZ);
 			// The skill gets its slot index i, None slots included, while buttonIndex counts only
 			// filled slots; skillList[buttonIndex] is the skill just added.
-			skillList.Add(Skill.GetSkill(SelectedSkill[i], i, segmentCount, skillRingSegment));
-			AngleY += AngleY_step;
+			skillList.Add(Skill.GetSkill(selectedSkills[i], i, segmentCount, skillRingSegment));
+			angleZ += angleStep;
 
 			skillButtonList[buttonIndex].gameObject.SetActive(true);
-			skillButtonList[buttonIndex].Init(SelectedSkill[i], skillList[buttonIndex].skillRingSegment.renderer.color);
+			skillButtonList[buttonIndex].Init(selectedSkills[i], skillList[buttonIndex].skillRingSegment.renderer.color);
 			buttonIndex++;
 		}
 
@@ -218,12 +218,12 @@ public class SkillRingObj : MonoBehaviour
 		skill.skillRingSegment.ConsumeDestroy();
 
 		int segmentCount = skillList.Count;
-		float angleY = 0;
-		float AngleY_step = segmentCount > 0 ? 360/segmentCount : 0;
+		float angleZ = 0;
+		float angleStep = segmentCount > 0 ? 360/segmentCount : 0;
 		for (int i=0; i<skillList.Count; i++) 
 		{
-			skillList[i].skillRingSegment.Arrange(angleY, Skill.GetSegmentSprite(true, skillList[i].type, segmentCount));
-			angleY += AngleY_step;
+			skillList[i].skillRingSegment.Arrange(angleZ, Skill.GetSegmentSprite(true, skillList[i].type, segmentCount));
+			angleZ += angleStep;
 		}
 
 		SetAngleOffset(segmentCount);

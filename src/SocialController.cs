@@ -87,7 +87,7 @@ public class SocialController : MonoBehaviour
         ProfileEvents.OnLoginFinished -= OnLoginFinished;
     }
 
-    void OnLoginFinished(UserProfile profile, bool arg2, string arg3) {
+    void OnLoginFinished(UserProfile profile, bool isAutoLogin, string payload) {
         Feed(profile.Provider);
     }
 

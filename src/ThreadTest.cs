@@ -6,11 +6,11 @@ public class ThreadTest:MonoBehaviour, IInputCallback
 	bool isDetect;
 	Thread qrThread;
 
-	int i = 0;
+	int count = 0;
 
 	void Start()
 	{
-		// A background thread writes i without locking while OnGUI reads it on the main thread, so
+		// A background thread writes count without locking while OnGUI reads it on the main thread, so
 		// the shown count can lag.
 		qrThread = new Thread(CountTime);
 
@@ -27,7 +27,7 @@ public class ThreadTest:MonoBehaviour, IInputCallback
 	{
 		while(true)
 		{
-			i++;
+			count++;
 			// A 5 ms sleep means about 200 increments a second at most, and often fewer since the
 			// sleep can run longer.
 			Thread.Sleep(5);
@@ -40,7 +40,7 @@ public class ThreadTest:MonoBehaviour, IInputCallback
 
 	void OnGUI()
 	{
-		GUILayout.TextField(i.ToString());
+		GUILayout.TextField(count.ToString());
 	}
 
 	#region IInputCallback implementation

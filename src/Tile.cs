@@ -84,43 +84,37 @@ public class TileInfo{
 	/// leaving all three.
 	/// </summary>
 	public static Color GetRandomColorExclude(Color excludeColor){
-		List<int> ColorIndexList = new List<int>();
-		Color color;
+		List<int> colorIndexList = new List<int>();
 		for(int i=0; i<(int)Color.Length; i++){
 			if((int)excludeColor != i){
-				ColorIndexList.Add(i);
+				colorIndexList.Add(i);
 			}
 		}
-		color = (Color)(ColorIndexList[UnityEngine.Random.Range(0, ColorIndexList.Count)]);
-		return color;
+		return (Color)(colorIndexList[UnityEngine.Random.Range(0, colorIndexList.Count)]);
 	}
 	/// <summary>
 	/// If all three primaries are excluded the list is empty, Range(0,0) returns 0 and the indexer
 	/// throws.
 	/// </summary>
 	public static Color GetRandomColorExclude(params Color[] excludeColors){
-		List<int> ColorIndexList = new List<int>();
+		List<int> colorIndexList = new List<int>();
 			List<Color> excludeColorList = new List<Color>(excludeColors);
-		Color color;
 		for(int i=0; i<(int)Color.Length; i++){
 			if(!excludeColorList.Contains((Color)i)){
-				ColorIndexList.Add(i);
+				colorIndexList.Add(i);
 			}
 		}
-		color = (Color)(ColorIndexList[UnityEngine.Random.Range(0, ColorIndexList.Count)]);
-		return color;
+		return (Color)(colorIndexList[UnityEngine.Random.Range(0, colorIndexList.Count)]);
 	}
 	public static Color GetRandomSecondaryColorExclude(Color excludeColor){
-		List<int> ColorIndexList = new List<int>();
-		Color color;
+		List<int> colorIndexList = new List<int>();
 		// Only Purple, Green and Orange are candidates; excluding a primary leaves all three.
 		for(int i=(int)Color.Purple; i<(int)Color.Orange+1; i++){
 			if((int)excludeColor != i){
-				ColorIndexList.Add(i);
+				colorIndexList.Add(i);
 			}
 		}
-		color = (Color)(ColorIndexList[UnityEngine.Random.Range(0, ColorIndexList.Count)]);
-		return color;
+		return (Color)(colorIndexList[UnityEngine.Random.Range(0, colorIndexList.Count)]);
 	}
 	public static Sprite GetColorSprite(Color color){
 		if(!colorSpriteDict.ContainsKey(color)){

@@ -4,7 +4,7 @@ public class TileRowObj : MonoBehaviour
 {
 	public bool isHasTarget = false;
 
-	private float targetY = 0;
+	private float remainingDistance = 0;
 	
 	public float speed = 60;
 
@@ -20,10 +20,10 @@ public class TileRowObj : MonoBehaviour
 		isHasTarget = false;
 	}
 
-	public void SetTargetPosition(float targetY)
+	public void SetTargetPosition(float distance)
 	{
 		isHasTarget = true;
-		this.targetY = targetY;
+		remainingDistance = distance;
 	}
 
 	void Update () 
@@ -34,17 +34,17 @@ public class TileRowObj : MonoBehaviour
 			return;
 
 		// With a target, the row stops once the remaining distance drops below zero.
-		if(isHasTarget && targetY < 0)
+		if(isHasTarget && remainingDistance < 0)
 			return;
 
 		transform.Translate(0, -speed * Time.deltaTime, 0);
 
 		if(isHasTarget)
 		{
-			targetY -= speed * Time.deltaTime;
+			remainingDistance -= speed * Time.deltaTime;
 
 			// Runs on a single frame only, since later frames return early.
-			if(targetY < 0)
+			if(remainingDistance < 0)
 				TutorialController.instance.NextTutorial();
 		}
 	}
