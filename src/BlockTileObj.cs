@@ -56,7 +56,7 @@ public class BlockTileObj : TileObj
 			flyTime -= Time.fixedDeltaTime;
 			// The break fires once the tile rises above -42.5 while it has a target; clearing
 			// flyTime stops it from firing again.
-			if(transform.localPosition.y > -42.5f 
+			if(transform.localPosition.y > -TileInfo.HALF_HEIGHT 
 				&& tileToBreak)
 			{
 				AudioController.PlaySFX(AudioController.SFXType.Explode);
@@ -83,7 +83,7 @@ public class BlockTileObj : TileObj
 
 		// Flight time scales with distance to y = 0 over 1136 units, so a tile starting at y =
 		// -568 flies for half the given time.
-		flyTime *= -transform.localPosition.y/(1136);
+		flyTime *= -transform.localPosition.y/Helper.SCREEN_HEIGHT;
 		tileFlyParticle = ObjectPoolController.GetEffectTileFlyParticle();
 		tileFlyParticle.parent = transform;
 		tileFlyParticle.localPosition = Vector3.zero;

@@ -25,7 +25,7 @@ public class EffectObj_Fever_FlyBar : MonoBehaviour
 
 		transform.Translate(0, speed * Time.deltaTime, 0);
 
-		if(transform.localPosition.y > 2272)
+		if(transform.localPosition.y > Helper.SCREEN_HEIGHT_2X)
 		{
 			ObjectPoolController.Destroy(transform);
 		}

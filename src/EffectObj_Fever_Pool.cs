@@ -55,7 +55,7 @@ public class EffectObj_Fever_Pool : MonoBehaviour
 
 			// Waits for half of a 1136-unit travel plus the longest delay, e.g. speed 568 gives 1
 			// s plus delay.
-			yield return new WaitForSeconds(1136f/speed * 0.5f + delay);
+			yield return new WaitForSeconds(Helper.SCREEN_HEIGHT/speed * 0.5f + delay);
 		}
 	}
 }

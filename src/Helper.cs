@@ -70,7 +70,7 @@ public class Helper : MonoBehaviour {
 	/// columns give -170 + 42.5 = -127.5, so the columns sit at -127.5, -42.5, 42.5 and 127.5.
 	/// </summary>
 	public static float GetColumnStartPos(int numColumn) {
-		return - 85f * numColumn / 2f + 85f/2f;
+		return - TileInfo.WIDTH * numColumn / 2f + TileInfo.WIDTH/2f;
 	}
 	
 	

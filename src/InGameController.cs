@@ -657,11 +657,11 @@ public class InGameController : MonoBehaviour, IInputCallback
                 currentInputTiles[i].SetActive(true, maxLife - life);
 
                 // Columns are spaced 85 units apart from the start position for the column count.
-                currentInputTiles[i].transform.localPosition = startPos + new Vector3(i * 85, 0);
+                currentInputTiles[i].transform.localPosition = startPos + new Vector3(i * TileInfo.WIDTH, 0);
             }
             else
             {
-                currentInputTiles[i].transform.DOLocalMoveX(startPos.x + i * 85, 0.5F);
+                currentInputTiles[i].transform.DOLocalMoveX(startPos.x + i * TileInfo.WIDTH, 0.5F);
             }
         }
     }

@@ -137,7 +137,7 @@ public class PuzzleTileGenerator : MonoBehaviour
     /// Pause, freeze or no rows left stop the countdown but keep the loop alive.
     /// </summary>
     IEnumerator GenerateRowRoutine() {
-        float distanceToNextRow = 85f;
+        float distanceToNextRow = TileInfo.HEIGHT;
         while (true) {
             yield return new WaitForEndOfFrame();
             if (InGameController.isPause || InGameController.isFreeze || numTileSpawn <= 0) {
@@ -147,7 +147,7 @@ public class PuzzleTileGenerator : MonoBehaviour
             if (distanceToNextRow < 0) {
                 GenerateRow(TileInfo.Color.None);
                 numTileSpawn--;
-                distanceToNextRow = 85f;
+                distanceToNextRow = TileInfo.HEIGHT;
             }
         }
     }
@@ -162,7 +162,7 @@ public class PuzzleTileGenerator : MonoBehaviour
         TileRowObj tileRow = tileRowObj.GetComponent<TileRowObj>();
         tileRow.speed = tileDropSpeed;
         if (customColor != TileInfo.Color.None) {
-            tileRow.SetTargetPosition(85f);
+            tileRow.SetTargetPosition(TileInfo.HEIGHT);
         }
         for (int i = 0; i < numTileColumn; i++) {
             tiles[i].Add(new Tile(tileRowCount));
@@ -186,7 +186,7 @@ public class PuzzleTileGenerator : MonoBehaviour
                 if (customColor != TileInfo.Color.None) {
                     tileInfo.color = customColor;
                 }
-                Transform newTileObj = CreateTileObj(tileInfo.color, tileRowObj, rowTileStartPos + new Vector3(c * 85f, 0), c == coinColumn);
+                Transform newTileObj = CreateTileObj(tileInfo.color, tileRowObj, rowTileStartPos + new Vector3(c * TileInfo.WIDTH, 0), c == coinColumn);
                 tileInfo.transform = newTileObj;
                 tiles[c][lastTileIndex].tileInfo = tileInfo;
             }
@@ -218,7 +218,7 @@ public class PuzzleTileGenerator : MonoBehaviour
                 if (customColor != TileInfo.Color.None) {
                     tileInfo.color = customColor;
                 }
-                Transform newTileObj = CreateTileObj(tileInfo.color, tileRowObj, rowTileStartPos + new Vector3(c * 85f, 0), c == coinColumn);
+                Transform newTileObj = CreateTileObj(tileInfo.color, tileRowObj, rowTileStartPos + new Vector3(c * TileInfo.WIDTH, 0), c == coinColumn);
                 tileInfo.transform = newTileObj;
                 tiles[c][lastTileIndex].tileInfo = tileInfo;
             }
@@ -226,7 +226,7 @@ public class PuzzleTileGenerator : MonoBehaviour
 
         // Each new row sits one tile height (85) above the previous row id, which must still be in
         // the dictionary.
-        tileRowObj.position = tileRowObjs.Count == 0 ? tileRowStartPos : tileRowObjs[tileRowCount - 1].position + new Vector3(0, 85f);
+        tileRowObj.position = tileRowObjs.Count == 0 ? tileRowStartPos : tileRowObjs[tileRowCount - 1].position + new Vector3(0, TileInfo.HEIGHT);
         tileRowObj.name = "Row " + tileRowCount;
         tileRowObjs.Add(tileRowCount, tileRowObj);
         tileRowObj.parent = tileParent;
@@ -301,7 +301,7 @@ public class PuzzleTileGenerator : MonoBehaviour
             }
             Transform tileRowObj = ObjectPoolController.GetTileRow();
             tileRowObj.GetComponent<TileRowObj>().speed = tileDropSpeed;
-            tileRowObj.position = tileRowObjs[rowID + offset].position - new Vector3(0, offset * 85f, 0);
+            tileRowObj.position = tileRowObjs[rowID + offset].position - new Vector3(0, offset * TileInfo.HEIGHT, 0);
             tileRowObj.name = "Row " + rowID;
             tileRowObjs.Add(rowID, tileRowObj);
             tileRowObj.parent = tileParent;
@@ -320,14 +320,14 @@ public class PuzzleTileGenerator : MonoBehaviour
         Transform tileRowObj = GetTileRowObj(tiles[column][0].rowID);
         Transform newTileObj = CreateTileObj(tileInfo.color, tileRowObj, tileRowObj.InverseTransformPoint(globalSpawnPos));
         tileInfo.transform = newTileObj;
-        newTileObj.GetComponent<BlockTileObj>().FlyTo(tileFlyTime, rowTileStartPos + new Vector3(column * 85f, 0), null);
+        newTileObj.GetComponent<BlockTileObj>().FlyTo(tileFlyTime, rowTileStartPos + new Vector3(column * TileInfo.WIDTH, 0), null);
         tiles[column][0].tileInfo = tileInfo;
     }
 
     void BreakTile(int column, TileInfo.Color color, Vector3 globalSpawnPos, GameObject tileToBreak) {
         Transform tileRowObj = GetTileRowObj(tiles[column][0].rowID);
         Transform flyingTile = CreateTileObj(color, tileRowObj, tileRowObj.InverseTransformPoint(globalSpawnPos));
-        float flyTime = flyingTile.GetComponent<BlockTileObj>().FlyTo(tileFlyTime, rowTileStartPos + new Vector3(column * 85f, 0), tileToBreak);
+        float flyTime = flyingTile.GetComponent<BlockTileObj>().FlyTo(tileFlyTime, rowTileStartPos + new Vector3(column * TileInfo.WIDTH, 0), tileToBreak);
         StartCoroutine(CheckDeleteRowRoutine(tiles[column][0].rowID, flyTime + 0.5f));
     }
 

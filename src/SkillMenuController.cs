@@ -34,7 +34,7 @@ public class SkillMenuController : MenuController
     /// Indexed by the number of equipped skills minus one, so it needs entries for 1, 2 and 3
     /// skills.
     /// </summary>
-    public SkillMenuPreviewInfo[] skillPreViewInfos = new SkillMenuPreviewInfo[3];
+    public SkillMenuPreviewInfo[] skillPreViewInfos = new SkillMenuPreviewInfo[Helper.NUM_SKILL];
     public List<SkillMenuPreview> skillPreviews = new List<SkillMenuPreview>();
 
     SkillMenuSelect previousSkillSelect;
