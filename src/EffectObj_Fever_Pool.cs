@@ -50,7 +50,7 @@ public class EffectObj_Fever_Pool : MonoBehaviour
 				scale.y = Random.Range(0.8f, 1.5f);
 				feverFlyBar.transform.parent = flyBase.transform;
 				feverFlyBar.transform.localScale = scale;
-				feverFlyBar.transform.localPosition = Vector3.zero + new Vector3(Random.Range(-20, 20), 0);
+				feverFlyBar.transform.localPosition = new Vector3(Random.Range(-20, 20), 0);
 			}
 
 			// Waits for half of a 1136-unit travel plus the longest delay, e.g. speed 568 gives 1

@@ -43,6 +43,6 @@ public class FlyLineObj : MonoBehaviour
 		// The line stretches for the first half of the flight and shrinks to zero in the second.
 		sequence.Append(transform.DOScaleY(scaleY, time * 0.5f)).Append(transform.DOScaleY(0, time * 0.5f));
 
-		sprite.DOLocalMoveY(-1*18, time);
+		sprite.DOLocalMoveY(-18, time);
 	}
 }

@@ -16,8 +16,7 @@ public class GameConfig : ScriptableObject
         {
             if (_instance == null)
             {
-                GameConfig config = Resources.Load("GameConfig") as GameConfig;
-                _instance = config;
+                _instance = Resources.Load("GameConfig") as GameConfig;
             }
             return _instance;
         }

@@ -53,9 +53,7 @@ public class IAPButton : MonoBehaviour
 			return;
 		
 		MarketItem marketItem = IAPController.iapMarketItemDict[IAPAssets.GetProductID(iapProductType)];
-		string price = string.Empty;
-
-		price = marketItem.MarketPriceAndCurrency;
+		string price = marketItem.MarketPriceAndCurrency;
 
 		if(string.IsNullOrEmpty(price))
 		{

@@ -196,9 +196,7 @@ public class InGameView : MonoBehaviour {
         mixTutorialGroup.gameObject.SetActive(true);
         yield return new WaitForSeconds(1);
 
-        Graphic[] group = mixTutorialGraphics;
-        for(int i = 0; i < group.Length; i++) {
-            Graphic graphic = group[i];
+        foreach(Graphic graphic in mixTutorialGraphics) {
             graphic.DOFade(1, 1).SetEase(Ease.Linear);
             yield return new WaitForSeconds(1);
         }
@@ -208,9 +206,7 @@ public class InGameView : MonoBehaviour {
         mixTutorialGroup.DOFade(0, 1);
         yield return new WaitForSeconds(1);
 
-        group = mixTutorialGraphics;
-        for(int i = 0; i < group.Length; i++) {
-            Graphic graphic = group[i];
+        foreach(Graphic graphic in mixTutorialGraphics) {
             graphic.DOFade(0, 0).SetEase(Ease.Linear);
         }
 
@@ -235,9 +231,7 @@ public class InGameView : MonoBehaviour {
         nextLevelGroup.gameObject.SetActive(true);
         yield return new WaitForSeconds(1);
 
-        Graphic[] group = nextLevelGraphics;
-        for(int i = 0; i < group.Length; i++) {
-            Graphic graphic = group[i];
+        foreach(Graphic graphic in nextLevelGraphics) {
             graphic.DOFade(1, 1).SetEase(Ease.Linear);
             yield return new WaitForSeconds(1);
         }
@@ -247,9 +241,7 @@ public class InGameView : MonoBehaviour {
         nextLevelGroup.DOFade(0, 1);
         yield return new WaitForSeconds(1);
 
-        group = nextLevelGraphics;
-        for(int i = 0; i < group.Length; i++) {
-            Graphic graphic = group[i];
+        foreach(Graphic graphic in nextLevelGraphics) {
             // Zero-length fades reset every graphic to clear, ready for the next level change.
             graphic.DOFade(0, 0).SetEase(Ease.Linear);
         }

@@ -100,16 +100,12 @@ public class MainMenuController : MonoBehaviour
             else
             {
                 playButton.color = lastPlayColor;
-                TileInfo.Color color = lastOtherButtonColor;
-                settingButton.color = color;
-                skillButton.color = color;
+                settingButton.color = lastOtherButtonColor;
+                skillButton.color = lastOtherButtonColor;
             }
 
-            {
-                TileInfo.Color color = playButton.color;
-                continuePlayButton.color = color;
-                confirmPlayButton.color = color;
-            }
+            continuePlayButton.color = playButton.color;
+            confirmPlayButton.color = playButton.color;
             playButton.SetActive(true, true, true);
             playButtonCanvas.ResetButton();
             settingButton.SetActive(true, true, true);

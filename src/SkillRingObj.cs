@@ -87,15 +87,7 @@ public class SkillRingObj : MonoBehaviour
 	/// </summary>
 	public void Holding(Vector2 position)
 	{
-		Skill skill = CheckCast(position);
-		if(skill == null)
-		{
-			currentHoldingSkill = null;
-		}
-		else
-		{
-			currentHoldingSkill = skill;
-		}
+		currentHoldingSkill = CheckCast(position);
 	}
 
 	public void Dismiss()
