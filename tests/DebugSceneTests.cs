@@ -1,4 +1,4 @@
-// Issue 7: the TestLevel and Debug scenes, InitController in the Main scene, and the level tooling's
+// The TestLevel and Debug scenes, InitController in the Main scene, and the level tooling's
 // JSON round trip.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Issue 2 item 6: the rules the game's added members rest on (UICanvasGroup.SetActive,
+// The rules these members of the game rest on (UICanvasGroup.SetActive,
 // UGUIMenuButton's press and reverse press, SkillMenuPreview.SetPreview,
 // SkillRingSegmentObj.ConsumeDestroy, EffectObj_Tap.Play), played through the Main scene.
 using System;

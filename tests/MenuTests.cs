@@ -1,4 +1,4 @@
-// Issue 6: the menus and the services behind them (settings, skill menu, IAP store, dialogs,
+// The menus and the services behind them (settings, skill menu, IAP store, dialogs,
 // sharing, leaderboard, the Store screen), driven through the host's Main scene and commands.
 using System;
 using System.Linq;
@@ -201,8 +201,8 @@ public class MenuTests
         using (var play = new Play("Main", Rich))
         {
             Transform container = Find<MainMenuController>().skillButton.container;
-            // At 6.2 s the pulse the intro starts at 5.5 s is shrinking (at 6.9 s it was back at
-            // about 0.95, so the check passed or failed on float rounding).
+            // At 6.2 s the pulse the intro starts at 5.5 s is shrinking (by 6.9 s it is back near
+            // 0.95, too close to tell apart).
             play.Do("wait 6.2");
             Assert.True(container.localScale.x < 0.95f);
         }

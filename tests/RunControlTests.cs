@@ -1,4 +1,4 @@
-// Issue 4, jobs 9 to 12: skills, pause, the end screen and continuing a run, played through the host.
+// Skills, pause, the end screen and continuing a run, played through the host.
 // The end screen is reached through InGameController.OnPaletteLifeTriggered, the handler the palette's
 // life trigger calls when a row reaches it (the real fall takes about 33 s at level 0).
 using System;

@@ -1,4 +1,4 @@
-// Issue 4, jobs 1-8: a run from Play to the end screen, played through the host's commands as a
+// A run from Play to the end screen, played through the host's commands as a
 // player would, with the tutorial already done.
 using System;
 using System.Collections.Generic;

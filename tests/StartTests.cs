@@ -1,4 +1,4 @@
-// Issue 3: the host builds the Main scene and the game reaches its main menu.
+// The host builds the Main scene and the game reaches its main menu.
 using System;
 using UnityEngine;
 using Xunit;

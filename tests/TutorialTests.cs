@@ -1,4 +1,4 @@
-// Issue 5: the tutorial runs step by step, on a first launch and from Settings.
+// The tutorial runs step by step, on a first launch and from Settings.
 using System;
 using System.Linq;
 using UnityEngine;
